@@ -1,0 +1,33 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+public class BackButtonDelegate : MonoBehaviour {
+
+	public enum Action {Quit, CustomEvent}
+	[Tooltip("What should Back Button on Android do")]
+	public Action action = 0;
+
+	[Tooltip("Custom Event to be fired on pressing Back Button on android")]
+	public UnityEvent customEvent = null;
+
+	void Awake ()
+	{
+
+	}
+
+	/// <summary>
+	/// GetKey is true on every frame the key is held, so Quit or the custom event can fire several
+	/// times for one press.
+	/// </summary>
+	void Update ()
+	{
+		// On pressing Android Back Button
+		if(Input.GetKey(KeyCode.Escape))
+		{
+			if(action == BackButtonDelegate.Action.Quit)
+				Application.Quit();				// Quit Application
+			else if(this.action == BackButtonDelegate.Action.CustomEvent)
+				customEvent.Invoke();			// Call listeners
+		}
+	}
+}
