@@ -61,7 +61,7 @@ public class MicList : MonoBehaviour
 
                     // if the character is within a configurable distance of the mic and
                     // the mic is the closest so far, set the new closest
-                    if (squaredDistance < closestDistanceSqr && squaredDistance < configuration.charToMicProximityThreshold)
+                    if (squaredDistance < closestDistanceSqr && squaredDistance < configuration.CharToMicThresholdSquared)
                     {
                         closest = mic;
                         closestDistanceSqr = squaredDistance;

@@ -1,0 +1,200 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+// Does the host's part: reads one command a line and turns it into frames and input for the engine stand-in.
+public class Session
+{
+    public bool Quit { get; private set; }
+    readonly TextWriter output;
+
+    static readonly Dictionary<string, Action> editorActions = new Dictionary<string, Action>();
+
+    // Editor-only actions (run with Application.isEditor true), registered by the scene builders.
+    public static void RegisterEditorAction(string name, Action action)
+    {
+        editorActions[name] = action;
+    }
+
+    public Session(TextWriter output)
+    {
+        this.output = output;
+        Host.Output = output;
+        Directory.SetCurrentDirectory(PlayRoot());
+        Scenes.RegisterAll();
+        Host.SceneLoadRequested -= ReportRequest;
+        Host.SceneLoadRequested += ReportRequest;
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded -= ReportLoaded;
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += ReportLoaded;
+    }
+
+    static void ReportRequest(string scene) { Host.Output.WriteLine("[host] scene '" + scene + "' requested"); }
+
+    static void ReportLoaded(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+    {
+        Host.Output.WriteLine("[host] scene '" + scene.name + "' loaded at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s");
+    }
+
+    // The play/ folder: Assets/Resources is read from, and written to, below it.
+    public static string PlayRoot()
+    {
+        return typeof(Session).Assembly.GetCustomAttributes<System.Reflection.AssemblyMetadataAttribute>()
+            .First(m => m.Key == "PlayRoot").Value;
+    }
+
+    public void Run(string line)
+    {
+        var words = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#")) return;
+        try
+        {
+            Execute(words[0], words.Skip(1).ToArray());
+        }
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+        {
+            output.WriteLine("? " + line + "  (" + e.Message + "; 'help' lists the commands)");
+        }
+    }
+
+    static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+    void Execute(string command, string[] a)
+    {
+        switch (command)
+        {
+            case "wait": Host.Step(F(a[0])); break;
+            case "tap": Tap(new Vector2(F(a[0]), F(a[1]))); break;
+            case "drag": Drag(new Vector2(F(a[0]), F(a[1])), new Vector2(F(a[2]), F(a[3])), a.Length > 4 ? F(a[4]) : 0.5f); break;
+            case "click": Click(string.Join(" ", a)); break;
+            case "key":
+                var key = (KeyCode)Enum.Parse(typeof(KeyCode), a[0], true);
+                Host.KeyDown(key);
+                Host.Step(a.Length > 1 ? F(a[1]) : 0.1f);
+                Host.KeyUp(key);
+                Host.Frame();
+                break;
+            case "show": Show(a.Length > 0 ? string.Join(" ", a) : null); break;
+            case "load": Host.LoadScene(a[0]); Host.Frame(); break;
+            case "pause": Host.SendToAll("OnApplicationPause", true); break;
+            case "resume": Host.SendToAll("OnApplicationPause", false); break;
+            case "quit": Host.SendToAll("OnApplicationQuit", null); PlayerPrefs.Save(); Quit = true; break;
+            case "editor":
+                if (!editorActions.TryGetValue(a[0], out var action)) throw new ArgumentException("no editor action " + a[0] + " (" + string.Join(", ", editorActions.Keys) + ")");
+                Host.IsEditor = true;
+                try { action(); } finally { Host.IsEditor = false; }
+                break;
+            case "help":
+                output.WriteLine("wait <s> | tap <x> <y> | drag <x1> <y1> <x2> <y2> [s] | click <object> | key <KeyCode> [s] | show [object] | load <scene> | pause | resume | quit | editor <action>");
+                break;
+            default: throw new ArgumentException("unknown command");
+        }
+        if (Host.QuitRequested) Quit = true;
+    }
+
+    static Vector2 ToScreen(Vector2 world)
+    {
+        return Camera.main.WorldToScreenPoint(world);
+    }
+
+    void Tap(Vector2 world)
+    {
+        Host.PointerDown(ToScreen(world));
+        Host.Step(0.05f);
+        Host.PointerUp();
+        Host.Step(0.05f);
+    }
+
+    void Drag(Vector2 from, Vector2 to, float seconds)
+    {
+        Host.PointerDown(ToScreen(from));
+        Host.Step(0.1f);
+        int frames = Math.Max(1, (int)(seconds * 60));
+        for (int i = 1; i <= frames; i++)
+        {
+            Host.PointerMove(ToScreen(Vector2.Lerp(from, to, (float)i / frames)));
+            Host.Frame();
+        }
+        Host.Step(0.1f);
+        Host.PointerUp();
+        Host.Step(0.05f);
+    }
+
+    // The first active object of that name, searched depth first from the scene's roots.
+    public static GameObject FindObject(string name)
+    {
+        foreach (var root in Host.Roots())
+        {
+            var found = Find(root.transform, name);
+            if (found != null) return found;
+        }
+        return null;
+    }
+
+    static GameObject Find(Transform t, string name)
+    {
+        if (!t.gameObject.activeSelf) return null;
+        if (t.gameObject.name == name) return t.gameObject;
+        for (int i = 0; i < t.childCount; i++)
+        {
+            var found = Find(t.GetChild(i), name);
+            if (found != null) return found;
+        }
+        return null;
+    }
+
+    void Click(string name)
+    {
+        var button = FindObject(name)?.GetComponent<Button>();
+        if (button == null) throw new ArgumentException("no active button '" + name + "'");
+        if (!button.interactable) { output.WriteLine("[host] '" + name + "' is not interactable"); return; }
+        button.onClick.Invoke();
+        Host.Frame();
+    }
+
+    void Show(string name)
+    {
+        foreach (var root in Host.Roots())
+        {
+            if (!root.activeSelf) continue;
+            ShowTree(root.transform, 0, name);
+        }
+    }
+
+    void ShowTree(Transform t, int depth, string only)
+    {
+        var go = t.gameObject;
+        if (!go.activeSelf) return;
+        if (only == null || go.name == only)
+        {
+            var sb = new StringBuilder();
+            sb.Append(new string(' ', depth * 2)).Append(go.name)
+              .Append(string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##})", t.position.x, t.position.y));
+            Describe(go, sb);
+            output.WriteLine(sb.ToString());
+        }
+        for (int i = 0; i < t.childCount; i++)
+        {
+            ShowTree(t.GetChild(i), only == null ? depth + 1 : 0, only == null || go.name != only ? only : null);
+        }
+    }
+
+    static void Describe(GameObject go, StringBuilder sb)
+    {
+        var text = go.GetComponent<Text>();
+        if (text != null) sb.Append(" text=\"").Append(text.text).Append('"');
+        var renderer = go.GetComponent<SpriteRenderer>();
+        if (renderer != null && renderer.sprite != null) sb.Append(" sprite=").Append(renderer.sprite.name);
+        var image = go.GetComponent<Image>();
+        if (image != null && image.sprite != null) sb.Append(" image=").Append(image.sprite.name);
+        var animator = go.GetComponent<Animator>();
+        if (animator != null && animator.CurrentStateName != null) sb.Append(" state=").Append(animator.CurrentStateName);
+        var button = go.GetComponent<Button>();
+        if (button != null) sb.Append(button.interactable ? " [button]" : " [button, off]");
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// One entry of DictionaryData.
+/// </summary>
+[Serializable]
+public class KeyValuePairData
+{
+    public string Key;
+    public string Value;
+}

@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Plays a scene through the same commands as `play`, with a fresh persistent-data folder per test.
+public sealed class Harness : IDisposable
+{
+    public readonly StringWriter Log = new StringWriter();
+    public readonly Session Session;
+    public readonly string DataDir = Path.Combine(Path.GetTempPath(), "play-test-" + Guid.NewGuid().ToString("N"));
+
+    public Harness(string scene = null, string dataDir = null)
+    {
+        if (dataDir != null) DataDir = dataDir;
+        Directory.CreateDirectory(DataDir);
+        Environment.SetEnvironmentVariable("PLAY_DATA_DIR", DataDir);
+        Host.Reset();
+        Session = new Session(Log);
+        if (scene != null) Run("load " + scene);
+    }
+
+    public Harness Run(params string[] lines)
+    {
+        foreach (var line in lines) Session.Run(line);
+        return this;
+    }
+
+    public GameObject Find(string name)
+    {
+        return Session.FindObject(name);
+    }
+
+    public void Dispose()
+    {
+        Host.Reset();
+    }
+}
