@@ -161,7 +161,7 @@ public class Session
     {
         foreach (var root in Host.Roots())
         {
-            if (!root.activeSelf) continue;
+            if (!root.activeSelf || root.name.StartsWith("[")) continue; // the stand-ins' hidden runners
             ShowTree(root.transform, 0, name);
         }
     }

@@ -10,8 +10,8 @@ public static partial class Scenes
         Host.RegisterScene("main", MainMenu);
         RegisterTown();
         RegisterMenu();
-        RegisterJanet();
-        RegisterMiniGames();
+        RegisterStory();
+        RegisterRunners();
         RegisterPuzzles();
         RegisterEditorTools();
     }
@@ -19,8 +19,8 @@ public static partial class Scenes
     // Each group of scenes registers itself in its own file.
     static partial void RegisterTown();
     static partial void RegisterMenu();
-    static partial void RegisterJanet();
-    static partial void RegisterMiniGames();
+    static partial void RegisterStory();
+    static partial void RegisterRunners();
     static partial void RegisterPuzzles();
     static partial void RegisterEditorTools();
 
