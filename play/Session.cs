@@ -14,10 +14,16 @@ public class Session
     public bool Quit { get; private set; }
     readonly TextWriter output;
 
-    static readonly Dictionary<string, Action> editorActions = new Dictionary<string, Action>();
+    static readonly Dictionary<string, Action<string[]>> editorActions = new Dictionary<string, Action<string[]>>();
 
     // Editor-only actions (run with Application.isEditor true), registered by the scene builders.
     public static void RegisterEditorAction(string name, Action action)
+    {
+        editorActions[name] = _ => action();
+    }
+
+    // An action that reads the command's remaining words as its arguments.
+    public static void RegisterEditorAction(string name, Action<string[]> action)
     {
         editorActions[name] = action;
     }
@@ -87,10 +93,11 @@ public class Session
             case "editor":
                 if (!editorActions.TryGetValue(a[0], out var action)) throw new ArgumentException("no editor action " + a[0] + " (" + string.Join(", ", editorActions.Keys) + ")");
                 Host.IsEditor = true;
-                try { action(); } finally { Host.IsEditor = false; }
+                // The editor logs what an editor action throws, as the engine loop does for scripts.
+                try { action(a.Skip(1).ToArray()); } catch (Exception e) { Debug.LogException(e); } finally { Host.IsEditor = false; }
                 break;
             case "help":
-                output.WriteLine("wait <s> | tap <x> <y> | drag <x1> <y1> <x2> <y2> [s] | click <object> | key <KeyCode> [s] | show [object] | load <scene> | pause | resume | quit | editor <action>");
+                output.WriteLine("wait <s> | tap <x> <y> | drag <x1> <y1> <x2> <y2> [s] | click <object> | key <KeyCode> [s] | show [object] | load <scene> | pause | resume | quit | editor <action> [words]");
                 break;
             default: throw new ArgumentException("unknown command");
         }
@@ -112,12 +119,14 @@ public class Session
 
     void Drag(Vector2 from, Vector2 to, float seconds)
     {
-        Host.PointerDown(ToScreen(from));
+        // The finger moves on the screen: both ends are taken where the camera is at the press.
+        Vector2 a = ToScreen(from), b = ToScreen(to);
+        Host.PointerDown(a);
         Host.Step(0.1f);
         int frames = Math.Max(1, (int)(seconds * 60));
         for (int i = 1; i <= frames; i++)
         {
-            Host.PointerMove(ToScreen(Vector2.Lerp(from, to, (float)i / frames)));
+            Host.PointerMove(Vector2.Lerp(a, b, (float)i / frames));
             Host.Frame();
         }
         Host.Step(0.1f);
@@ -190,11 +199,16 @@ public class Session
         if (text != null) sb.Append(" text=\"").Append(text.text).Append('"');
         var renderer = go.GetComponent<SpriteRenderer>();
         if (renderer != null && renderer.sprite != null) sb.Append(" sprite=").Append(renderer.sprite.name);
+        if (renderer != null && !renderer.color.Equals(Color.white)) sb.Append(" color=").Append(renderer.color);
         var image = go.GetComponent<Image>();
         if (image != null && image.sprite != null) sb.Append(" image=").Append(image.sprite.name);
+        if (image != null && !image.color.Equals(Color.white)) sb.Append(" color=").Append(image.color);
+        if (image != null && image.fillAmount < 1f) sb.Append(" fill=").Append(image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture));
         var animator = go.GetComponent<Animator>();
         if (animator != null && animator.CurrentStateName != null) sb.Append(" state=").Append(animator.CurrentStateName);
         var button = go.GetComponent<Button>();
         if (button != null) sb.Append(button.interactable ? " [button]" : " [button, off]");
+        var slider = go.GetComponent<Slider>();
+        if (slider != null) sb.Append(" value=").Append(slider.value.ToString("0.##", CultureInfo.InvariantCulture));
     }
 }

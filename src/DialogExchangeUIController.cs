@@ -39,8 +39,9 @@ public class DialogExchangeUIController : MonoBehaviour
 
     private void OnDialog(DialogStruct dialogStruct)
     {
-        // avatarSprite is loaded by the speaker name from Resources/UI/Images.
+        // avatarSprite is loaded by the speaker name from Resources/UI/Images and shown in the holder.
         Sprite avatarSprite = Resources.Load<Sprite>(string.Format("UI/Images/{0}", dialogStruct.Speaker));
+        _avatarIconHolder.sprite = avatarSprite;
 
         // Stops any line still being typed so a new line never mixes with the old one.
         StopCoroutine("TypeText");

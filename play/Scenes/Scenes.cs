@@ -7,7 +7,6 @@ public static partial class Scenes
     public static void RegisterAll()
     {
         Host.RegisterScene("Splash", Splash);
-        Host.RegisterScene("main", MainMenu);
         RegisterTown();
         RegisterMenu();
         RegisterStory();
@@ -29,9 +28,5 @@ public static partial class Scenes
         var splash = new GameObject("Splash");
         var navigator = splash.AddComponent<SceneNavigator>().Set("sceneName", "main");
         splash.AddComponent<global::Splash>().Set("sceneNavigator", navigator);
-    }
-
-    static void MainMenu()
-    {
     }
 }

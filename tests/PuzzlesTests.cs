@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class PuzzlesTests
+{
+    static string At(Vector3 p) => string.Format(CultureInfo.InvariantCulture, "{0} {1}", p.x, p.y);
+
+    static Image[] Listed(Harness h)
+    {
+        var list = h.Find("ObjectList").transform;
+        return Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).GetComponent<Image>()).ToArray();
+    }
+
+    static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual);
+
+    static void TapObject(Harness h, string name) => h.Run("tap " + At(h.Find(name).transform.position));
+
+    [Fact]
+    public void HiddenObjectsDrawFiveDistinctIncludingTheMandatoryOneGreyed()
+    {
+        using var h = new Harness("hidden_objects");
+        for (int round = 0; round < 5; round++)
+        {
+            if (round > 0) h.Run("load hidden_objects");
+            var names = Listed(h).Select(i => i.sprite.name).ToList();
+            Assert.Equal(5, names.Distinct().Count());
+            Assert.Contains("object_6", names);
+            Assert.All(Listed(h), i => Assert.Equal(new Color(0, 0, 0, 0.5f), i.color));
+        }
+    }
+
+    [Fact]
+    public void TappingListedObjectsFindsThemAndAllFoundEnablesNext()
+    {
+        using var h = new Harness("hidden_objects");
+        var listed = Listed(h).Select(i => i.sprite.name).ToList();
+        string unlisted = Enumerable.Range(0, 10).Select(i => "object_" + i).First(n => !listed.Contains(n));
+
+        TapObject(h, unlisted);
+        h.Run("wait 1.5");
+        Assert.NotNull(h.Find(unlisted));
+        Assert.All(Listed(h), i => Assert.Equal(0.5f, i.color.a));
+
+        TapObject(h, listed[0]);
+        Assert.True(h.Find("FoundEffect").activeSelf);
+        h.Run("wait 1.5");
+        Assert.Null(h.Find(listed[0]));
+        Assert.Equal(Color.white, Listed(h)[0].color);
+        Assert.False(h.Find("NextButton").GetComponent<Button>().interactable);
+
+        foreach (var name in listed.Skip(1)) TapObject(h, name);
+        Assert.True(h.Find("NextButton").GetComponent<Button>().interactable);
+        Assert.Null(h.Find("HintButton"));
+
+        h.Run("click NextButton", "click ObjectiveNextButton", "wait 3");
+        Assert.Equal("main", Host.ActiveScene);
+    }
+
+    [Fact]
+    public void HintRechargesThenMarksAnUnfoundObject()
+    {
+        using var h = new Harness("hidden_objects");
+        var hint = h.Find("HintButton").GetComponent<Button>();
+        var listed = Listed(h).Select(i => i.sprite.name).ToList();
+        TapObject(h, listed[0]);
+        h.Run("wait 2");
+        Assert.False(hint.interactable);
+        Assert.InRange(h.Find("HintMask").GetComponent<Image>().fillAmount, 0.5f, 0.65f);
+
+        h.Run("wait 3.2", "click HintButton");
+        Assert.False(hint.interactable);
+        var spot = h.Find("HintEffect").transform.position;
+        var marked = Enumerable.Range(0, 10).Select(i => h.Find("object_" + i))
+            .First(o => o != null && (o.transform.position - spot).magnitude < 0.01f).name;
+        Assert.Contains(marked, listed.Skip(1));
+
+        h.Run("wait 3.1");
+        Assert.Null(h.Find("HintEffect"));
+    }
+
+    static Vector3[] Homes = { new(-0.6f, 1.2f), new(-0.6f, 0), new(-0.6f, -1.2f), new(0.6f, 1.2f), new(0.6f, 0), new(0.6f, -1.2f) };
+
+    // Later pieces lie on top of earlier ones, so the highest unplaced piece of a side is always the one picked.
+    static void DragHome(Harness h, int piece) =>
+        h.Run("drag " + At(h.Find("piece_" + piece).transform.position) + " " + At(Homes[piece]), "wait 0.5");
+
+    [Fact]
+    public void JigsawPieceSnapsNearHomeAndReturnsFromElsewhere()
+    {
+        using var h = new Harness("puzzle");
+        h.Run("wait 3");
+        var piece = h.Find("piece_5").transform;
+        var scatter = piece.position;
+        Assert.True(scatter.x > 5f);
+
+        h.Run("drag " + At(scatter) + " 0 4", "wait 0.5");
+        Near(scatter, piece.position);
+
+        DragHome(h, 5);
+        Near(Homes[5], piece.position);
+        Assert.False(piece.GetComponent<BoxCollider2D>().enabled);
+
+        h.Run("drag " + At(Homes[5]) + " 3 3", "wait 0.5");
+        Near(Homes[5], piece.position);
+    }
+
+    [Fact]
+    public void JigsawAllPlacedShowsPictureThenDialogAndEnding()
+    {
+        using var h = new Harness("puzzle");
+        h.Run("wait 3");
+        for (int i = 5; i > 0; i--) DragHome(h, i);
+        Assert.NotNull(h.Find("Board"));
+        DragHome(h, 0);
+        Assert.Null(h.Find("Board"));
+        Assert.NotNull(h.Find("HintPanel"));
+
+        h.Run("wait 2");
+        Assert.NotNull(h.Find("DialogPanel"));
+        Assert.NotNull(h.Find("QuestEnding"));
+        Assert.Null(h.Find("HintButton"));
+    }
+
+    // Grid cell (column, row) of each tile, rows counted down from the top.
+    static Dictionary<(int, int), Transform> Grid(Harness h)
+    {
+        var grid = h.Find("SlidingPuzzle").transform;
+        var cells = new Dictionary<(int, int), Transform>();
+        for (int i = 0; i < grid.childCount; i++)
+        {
+            var t = grid.GetChild(i);
+            float c = (t.position.x + 2) / 1.33f, r = (2 - t.position.y) / 1.33f;
+            Assert.True(Math.Abs(c - MathF.Round(c)) < 0.01f && Math.Abs(r - MathF.Round(r)) < 0.01f);
+            cells.Add(((int)MathF.Round(c), (int)MathF.Round(r)), t);
+        }
+        return cells;
+    }
+
+    [Fact]
+    public void SlidingShuffleLeavesFifteenTilesOnTheGridWithOneGap()
+    {
+        using var h = new Harness("sliding_puzzle");
+        h.Run("wait 2");
+        var cells = Grid(h);
+        Assert.Equal(15, cells.Count);
+        Assert.All(cells.Keys, k => Assert.InRange(k.Item1, 0, 3));
+        Assert.All(cells.Keys, k => Assert.InRange(k.Item2, 0, 3));
+    }
+
+    [Fact]
+    public void SlidingOnlyTilesBesideTheGapMove()
+    {
+        using var h = new Harness("sliding_puzzle");
+        h.Run("wait 2");
+        var cells = Grid(h);
+        var gap = (from c in Enumerable.Range(0, 4) from r in Enumerable.Range(0, 4) select (c, r)).Single(k => !cells.ContainsKey(k));
+        bool Beside((int c, int r) k) => Math.Abs(k.c - gap.c) + Math.Abs(k.r - gap.r) == 1;
+
+        // Includes the tile at the other end of the row, one slot index away from a gap at the edge.
+        foreach (var cell in cells.Keys.Where(k => !Beside(k))) h.Run("tap " + At(cells[cell].position), "wait 0.2");
+        Assert.Equal(cells, Grid(h));
+
+        var mover = cells.Keys.First(Beside);
+        h.Run("tap " + At(cells[mover].position), "wait 0.3");
+        var after = Grid(h);
+        Assert.Same(cells[mover], after[gap]);
+        Assert.False(after.ContainsKey(mover));
+    }
+}
