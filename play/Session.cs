@@ -195,6 +195,10 @@ public class Session
 
     static void Describe(GameObject go, StringBuilder sb)
     {
+        var turn = go.transform.localEulerAngles.z;
+        if (Math.Abs(turn) > 0.05f && Math.Abs(turn - 360f) > 0.05f) sb.Append(" rot=").Append(turn.ToString("0.#", CultureInfo.InvariantCulture));
+        var scale = go.transform.localScale;
+        if (scale.x != 1f || scale.y != 1f) sb.Append(string.Format(CultureInfo.InvariantCulture, " scale=({0:0.##}, {1:0.##})", scale.x, scale.y));
         var text = go.GetComponent<Text>();
         if (text != null) sb.Append(" text=\"").Append(text.text).Append('"');
         var renderer = go.GetComponent<SpriteRenderer>();

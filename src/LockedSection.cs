@@ -214,8 +214,16 @@ public class LockedSection : MonoBehaviour
             lockObject.SetActive(false);
         }
 
-        // The items were inactive when the scene initialized its SnapPoints, so theirs are
-        // initialized here.
+        // The items were inactive when the scene spawned its Draggables and initialized its
+        // SnapPoints, so theirs are spawned and initialized here.
+        foreach (GameObject item in lockedItems)
+        {
+            Draggable draggable = item != null ? item.GetComponent<Draggable>() : null;
+            if (draggable != null)
+            {
+                draggable.Spawned();
+            }
+        }
         foreach (SnapPoint snapPoint in GetSnapPoints())
         {
             snapPoint.Initialize();

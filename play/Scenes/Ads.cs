@@ -12,33 +12,28 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
     // The cross-promotion server's stand-in, a folder of static files (PLAY_PROMO_ROOT points at another one).
-    static string AdsPromoRoot => Environment.GetEnvironmentVariable("PLAY_PROMO_ROOT")
-        ?? Path.GetFullPath(Path.Combine(Session.PlayRoot(), "..", "stubs", "promo"));
+    static string AdsPromoRoot => Path.GetFullPath(Environment.GetEnvironmentVariable("PLAY_PROMO_ROOT")
+        ?? Path.Combine(Session.PlayRoot(), "..", "stubs", "promo"));
 
     static partial void MenuAds(GameObject canvas)
     {
         // The store's catalogue entry for the one product the menu sells (the billing stand-in declines it).
-        FakeStore.Prices["remove_ads"] = "$2.99";
-        var purchaser = new GameObject("Purchaser").AddComponent<Purchaser>().Set("products", new List<IAPProduct> { RemoveAdsProduct() });
-        var analytics = new GameObject("Analytics");
-        var flurryKeys = new PlatformKeys { name = "FlurryKeys" }.Set("serviceName", "Flurry")
-            .Set("iOSKey", "TOWN-FLURRY-IOS").Set("androidKey", "TOWN-FLURRY-ANDROID")
-            .Set("testIOSKey", "TOWN-FLURRY-IOS-TEST").Set("testAndroidKey", "TOWN-FLURRY-ANDROID-TEST");
-        analytics.AddComponent<Analytics>().Set("flurryKeys", flurryKeys).Set("googleAnalytics", analytics.AddComponent<GoogleAnalyticsV4>());
-        purchaser.Set("analytics", analytics.GetComponent<Analytics>());
+        FakeStore.Prices.TryAdd("remove_ads", "$2.99");
+        new GameObject("Purchaser").AddComponent<Purchaser>().Set("products", new List<IAPProduct> { RemoveAdsProduct() })
+            .Set("analytics", AnalyticsObject());
 
         // The promotion's canvas: a tint and the image container (shown by PromotionDisplay), and the age gate.
-        var canvas = new GameObject("PromoCanvas");
-        canvas.AddComponent<Canvas>();
-        var tint = UI("AdsTint", canvas.transform);
+        var promo = new GameObject("PromoCanvas");
+        promo.AddComponent<Canvas>();
+        var tint = UI("AdsTint", promo.transform);
         tint.AddComponent<Image>().color = new Color(0f, 0f, 0f, 0.6f);
-        var container = UI("AdsContainer", canvas.transform);
+        var container = UI("AdsContainer", promo.transform);
         container.AddComponent<Image>();
         tint.SetActive(false);
         container.SetActive(false);
 
-        var gate = canvas.AddComponent<CrossPromoAgeGate>();
-        var verifier = AdsAgeGate(canvas.transform);
+        var gate = promo.AddComponent<CrossPromoAgeGate>();
+        var verifier = AdsAgeGate(promo.transform);
         gate.Set("ageVerifier", verifier);
         verifier.OnAgeVerificationSuccessfulEvent = new UnityEvent();
         verifier.OnAgeVerificationUnsuccessfulEvent = new UnityEvent();
@@ -46,7 +41,7 @@ public static partial class Scenes
         verifier.OnAgeVerificationSuccessfulEvent.AddPersistentListener(verifier.gameObject, "SetActive", false);
         verifier.OnAgeVerificationUnsuccessfulEvent.AddPersistentListener(verifier.gameObject, "SetActive", false);
 
-        var display = canvas.AddComponent<PromotionDisplay>().Set("AdsCanvas", canvas.AddComponent<CanvasScaler>())
+        var display = promo.AddComponent<PromotionDisplay>().Set("AdsCanvas", promo.AddComponent<CanvasScaler>())
             .Set("AdsContainer", container.transform).Set("AdsTint", tint.transform).Set("ageGate", gate);
 
         var promotions = new GameObject("PromotionsManager");
@@ -58,8 +53,18 @@ public static partial class Scenes
         new GameObject("MainMenuCheck").AddComponent<MainMenuCheck>();
     }
 
+    // Analytics with its Flurry keys and Google Analytics (the Purchaser logs completed purchases to it).
+    static Analytics AnalyticsObject()
+    {
+        var go = new GameObject("Analytics");
+        var flurryKeys = new PlatformKeys { name = "FlurryKeys" }.Set("serviceName", "Flurry")
+            .Set("iOSKey", "TOWN-FLURRY-IOS").Set("androidKey", "TOWN-FLURRY-ANDROID")
+            .Set("testIOSKey", "TOWN-FLURRY-IOS-TEST").Set("testAndroidKey", "TOWN-FLURRY-ANDROID-TEST");
+        return go.AddComponent<Analytics>().Set("flurryKeys", flurryKeys).Set("googleAnalytics", go.AddComponent<GoogleAnalyticsV4>());
+    }
+
     // The remove-ads product (its flag is kept under "RemoveAds").
-    internal static IAPProduct RemoveAdsProduct()
+    static IAPProduct RemoveAdsProduct()
     {
         return new IAPProduct { name = "RemoveAds" }.Set("productName", "Remove Ads").Set("googlePlayKey", "remove_ads")
             .Set("iosKey", "remove_ads").Set("storageKey", "RemoveAds");

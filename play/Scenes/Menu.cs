@@ -44,11 +44,12 @@ public static partial class Scenes
             .Set("_leftBtn", prev.transform).Set("_rightBtn", next.transform).Set("_pageParent", pages.transform);
 
         SceneLoaderObject();
-        new GameObject("BackButton").AddComponent<BackButtonDelegate>().action = BackButtonDelegate.Action.Quit;
+        var back = new GameObject("BackButton").AddComponent<BackButtonDelegate>();
+        back.customEvent = new UnityEngine.Events.UnityEvent(); // the serializer never leaves an event null
         new GameObject("Configuration").AddComponent<Configuration>().charToMicProximityThreshold = 2f;
-        // Players of the old build had seen the intro and the tutorial already.
+        // Players of the old build had done the tutorial already.
         new GameObject("CompatibilityMigrater").AddComponent<CompatibilityMigrater>()
-            .Set("androidKeysToSetTrue", new[] { "FTUECompleted", "IntroSeen" }).Set("iOSKeysToSetTrue", new string[0]);
+            .Set("androidKeysToSetTrue", new[] { "FTUECompleted" }).Set("iOSKeysToSetTrue", new string[0]);
         MenuAds(canvas);
     }
 
@@ -108,7 +109,7 @@ public static partial class Scenes
         var confirm = UI("ResetConfirm", modal.transform).AddComponent<Overlay>();
         Btn("Reset", modal.transform, confirm, "Show");
         var reset = confirm.gameObject.AddComponent<StorageReset>()
-            .Set("keysToDelete", new List<string> { "FTUECompleted", "IntroSeen", "MusicIsOff", "SFXIsOff" });
+            .Set("keysToDelete", new List<string> { "FTUECompleted", "MusicIsOff", "SFXIsOff" });
         Btn("Yes", confirm.transform, reset, "ResetStorage").onClick.AddPersistentListener(confirm, "Dismiss");
         Btn("No", confirm.transform, confirm, "Dismiss");
         return page;

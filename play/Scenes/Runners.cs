@@ -13,45 +13,18 @@ public static partial class Scenes
         Host.RegisterScene("paolo_scene", PaoloFlyer);
     }
 
-    // Small helpers of this file, kept apart from the other groups' helpers.
+    // Small helpers of this file; the rest come from Story.cs (St, ParallaxLayer) and Menu.cs (SceneLoaderObject).
     static class Rn
     {
-        public static GameObject Make(string name, Transform parent = null, float x = 0, float y = 0, bool active = true)
-        {
-            var go = new GameObject(name);
-            if (parent != null) go.transform.SetParent(parent, false);
-            go.transform.localPosition = new Vector3(x, y, 0);
-            go.SetActive(active);
-            return go;
-        }
-
-        public static void Camera()
-        {
-            var cam = Make("Main Camera");
-            cam.transform.position = new Vector3(0, 0, -10);
-            cam.tag = "MainCamera";
-            cam.AddComponent<UnityEngine.Camera>();
-        }
-
         // A w x h units sprite with a box collider of its size, tagged.
         public static GameObject Box(string name, Transform parent, float x, float y, float w, float h, string tag = "Untagged", bool trigger = false)
         {
-            var go = Make(name, parent, x, y);
+            var go = St.Sprite(name, parent, x, y, w, h);
             go.tag = tag;
-            go.AddComponent<SpriteRenderer>().sprite = Sprite.Blank(name, (int)(w * 100), (int)(h * 100));
             var box = go.AddComponent<BoxCollider2D>();
             box.size = new Vector2(w, h);
             box.isTrigger = trigger;
             return go;
-        }
-
-        public static Animator Animator(GameObject go, params string[] states)
-        {
-            var controller = new AnimatorController(go.name);
-            foreach (var s in states) controller.State(s);
-            var animator = go.AddComponent<UnityEngine.Animator>();
-            animator.runtimeAnimatorController = controller;
-            return animator;
         }
 
         // A particle effect prefab at that path that removes itself after a second.
@@ -63,8 +36,7 @@ public static partial class Scenes
             Host.RegisterAsset(path, fx);
         }
 
-        // Floor tile prefab "<quest>/floor_<index>": 80 units long, its ground's top at y -3.5, and the
-        // parts given (x along the tile from its centre).
+        // Floor tile prefab "<quest>/floor_<index>": 80 units long, its ground's top at y -3.5.
         public static GameObject Floor(string quest, int index)
         {
             var tile = Host.Prefab("floor_" + index);
@@ -76,67 +48,43 @@ public static partial class Scenes
         // A SceneLayoutManager that starts with floor_0 and alternates floor_1 and floor_0.
         public static SceneLayoutManager Layout(QuestName quest)
         {
-            return Make("Layout").AddComponent<SceneLayoutManager>().Set("_currentQuestName", quest)
+            return St.Make("Layout").AddComponent<SceneLayoutManager>().Set("_currentQuestName", quest)
                 .Set("_totalFloorTiles", 2).Set("_nextTileIndex", 0);
         }
 
-        // A ParallaxManager with one layer of 3 x 2 unit clouds every 6 units at y 3.
-        public static ParallaxManager Parallax(float speed)
+        public static ParallaxManager Parallax()
         {
-            var manager = Make("Parallax").AddComponent<ParallaxManager>();
-            var layer = Make("Clouds", manager.transform);
-            var cloud = Host.Prefab("Cloud");
-            cloud.AddComponent<SpriteRenderer>().sprite = Sprite.Blank("cloud", 300, 200);
-            cloud.AddComponent<ParallaxItem>();
-            var items = new System.Collections.Generic.List<ParallaxItem>();
-            for (int i = -1; i <= 1; i++)
-            {
-                var item = Make("Cloud", layer.transform, i * 6, 3);
-                item.AddComponent<SpriteRenderer>().sprite = Sprite.Blank("cloud", 300, 200);
-                items.Add(item.AddComponent<ParallaxItem>());
-            }
-            manager._childParallax = new[] { layer.AddComponent<SpriteParallax>().Set("_parallaxPrefab", new[] { cloud })
-                .Set("_minDistance", 6f).Set("_maxDistance", 6f).Set("_yPos", 3f).Set("_parallaxItems", items).Set("_parallaxSpeed", speed) };
-            return manager;
-        }
-
-        public static Button Button(string name, Transform parent, Object target, string method, object argument = null)
-        {
-            var button = Make(name, parent).AddComponent<Button>();
-            button.onClick.AddPersistentListener(target, method, argument);
-            return button;
+            var parallax = St.Make("Parallax").AddComponent<ParallaxManager>();
+            parallax._childParallax = new[] { ParallaxLayer(parallax.transform, "Cloud", 3, 0.5f), ParallaxLayer(parallax.transform, "Bush", -2.5f, 2) };
+            return parallax;
         }
 
         // The HUD both runners' UI controllers share: progress, a counter, pause, game-over and completion
         // panels, and buttons named as the player sees them.
         public static T Hud<T>(string counterField, string next) where T : GameInputController
         {
-            var canvas = Make("Canvas");
-            canvas.AddComponent<Canvas>();
-            var ui = canvas.AddComponent<T>();
-            var overlay = Make("Overlay", canvas.transform, active: false);
-            var pause = Make("PausePanel", canvas.transform, active: false);
-            var over = Make("GameOverPanel", canvas.transform, active: false);
-            var done = Make("CompletePanel", canvas.transform, active: false);
-            var close = done.AddComponent<Animation>();
-            close.clip = new AnimationClip("ObjectivePanelCloseAnimation", 0.5f);
-            Button("Resume", pause.transform, ui, "PlayPauseToggle", false);
+            var canvas = St.Canvas();
+            var ui = canvas.gameObject.AddComponent<T>();
+            var overlay = St.Make("Overlay", canvas, active: false);
+            var pause = St.Make("PausePanel", canvas, active: false);
+            var over = St.Make("GameOverPanel", canvas, active: false);
+            var done = St.Make("CompletePanel", canvas, active: false);
+            done.AddComponent<Animation>().clip = new AnimationClip("ObjectivePanelCloseAnimation", 0.5f);
+            St.Button("Resume", pause.transform, ui, "PlayPauseToggle", false);
             foreach (var panel in new[] { pause, over })
             {
-                Button("Replay", panel.transform, ui, "ReplayClick");
-                Button("Back", panel.transform, ui, "BackClick");
+                St.Button("Replay", panel.transform, ui, "ReplayClick");
+                St.Button("Back", panel.transform, ui, "BackClick");
             }
-            Button("Next", done.transform, ui, "LoadNextScene");
-            Button("Skip", canvas.transform, ui, "SkipClick");
-            Button("Jump", canvas.transform, ui, "OnJumpBttnClick");
-            var text = Make("Counter", canvas.transform).AddComponent<Text>();
+            St.Button("Next", done.transform, ui, "LoadNextScene");
+            St.Button("Skip", canvas, ui, "SkipClick");
+            St.Button("Jump", canvas, ui, "OnJumpBttnClick");
+            var text = St.Make("Counter", canvas).AddComponent<Text>();
             text.text = "0";
-            ui.Set("_progressSlider", Make("Progress", canvas.transform).AddComponent<Slider>()).Set(counterField, text)
+            ui.Set("_progressSlider", St.Make("Progress", canvas).AddComponent<Slider>()).Set(counterField, text)
                 .Set("_overlayGo", overlay).Set("_pauseGo", pause).Set("_gameoverGo", over).Set("_gameCompleteGo", done)
-                .Set("_pauseBtn", Button("Pause", canvas.transform, ui, "PlayPauseToggle", true)).Set("_NextSceneName", next);
-            var loader = Make("SceneLoader");
-            loader.AddComponent<SceneLoader>().Set("_loaderParent", Make("LoaderParent", loader.transform))
-                .Set("_loaderCube", Make("LoaderCube", loader.transform));
+                .Set("_pauseBtn", St.Button("Pause", canvas, ui, "PlayPauseToggle", true)).Set("_NextSceneName", next);
+            SceneLoaderObject();
             return ui;
         }
     }
@@ -147,7 +95,7 @@ public static partial class Scenes
     // platform at s = 21 .. 25; 12 s of scrolling (s = 42) with all 3 completes the level; the fire waits at 46.
     static void MerleRunner()
     {
-        Rn.Camera();
+        St.Camera();
         var platforms = LayerMask.NameToLayer("Platform");
         Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("PlayerAscend"), platforms);
         Rn.Particles("Smoke_puff");
@@ -161,19 +109,19 @@ public static partial class Scenes
         Rn.Box("Fire", tile, 12, -3.1f, 0.8f, 0.8f, "Enemy", true);
         Rn.Floor("Merle", 1);
 
-        var merle = Rn.Make("Merle", null, -4, -2.5f);
+        var merle = St.Make("Merle", null, -4, -2.5f);
         merle.AddComponent<BoxCollider2D>().size = new Vector2(1, 2);
-        var body = Rn.Make("Body", merle.transform);
+        var body = St.Make("Body", merle.transform);
         var mesh = new SpriteMesh().Set("m_Sprite", Sprite.Blank("merle", 100, 200));
         var marle = merle.AddComponent<MarleController>();
         marle.GetComponent<Rigidbody2D>().gravityScale = 5;
         marle.Set("_rigidbody2D", marle.GetComponent<Rigidbody2D>()).Set("_spriteRenderer", body.AddComponent<SpriteMeshInstance>().Set("m_SpriteMesh", mesh));
-        marle._animator = Rn.Animator(merle, "Merle_idle", "Merle_run", "Merle_jump", "Merle_jump_inair", "Merle_hit", "Merle_burn");
+        marle._animator = St.Animator(merle, "Merle_idle", "Merle_run", "Merle_jump", "Merle_jump_inair", "Merle_hit", "Merle_burn");
         marle.idleAnimation = "Merle_idle"; marle.runAnimation = "Merle_run"; marle.burnAnimation = "Merle_burn";
         marle.jumpOuterAnimation = "Merle_jump"; marle.jumpInnerAnimation = "Merle_jump_inair"; marle.hitAnimation = "Merle_hit";
 
-        Rn.Make("GameManager").AddComponent<MarleQuestGameManager>().Set("_tileLayout", Rn.Layout(QuestName.MERLE_QUEST))
-            .Set("_levelCompletionTime", 12f).Set("_marleController", marle).Set("_parallaxManager", Rn.Parallax(1f)).insectCounter = 3;
+        St.Make("GameManager").AddComponent<MarleQuestGameManager>().Set("_tileLayout", Rn.Layout(QuestName.MERLE_QUEST))
+            .Set("_levelCompletionTime", 12f).Set("_marleController", marle).Set("_parallaxManager", Rn.Parallax()).insectCounter = 3;
         Rn.Hud<MarleGameUIController>("_insectCounter", "main").marleController = marle;
     }
 
@@ -182,7 +130,7 @@ public static partial class Scenes
     // (lower); rocks after 4.1 s (lower) and 10.2 s (upper). 12 s and 3 bolts complete the level.
     static void UgaRunner()
     {
-        Rn.Camera();
+        St.Camera();
         Rn.Particles("Smoke_puff");
         Rn.Particles("Bolt_Collection_particles");
         var tile = Rn.Floor("Uga", 0).transform;
@@ -192,26 +140,26 @@ public static partial class Scenes
         Rn.Box("Rock", tile, 0, 0.22f, 1, 1, "Enemy", true);
         Rn.Floor("Uga", 1);
 
-        var go = Rn.Make("Uga", null, -5, -3.57f);
+        var go = St.Make("Uga", null, -5, -3.57f);
         go.AddComponent<BoxCollider2D>().size = new Vector2(1, 1.5f);
         var uga = go.AddComponent<UgaController>();
         uga.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         uga.Set("_rigidbody2D", uga.GetComponent<Rigidbody2D>()).idleAnimation = "Uga_idle";
-        uga._animator = Rn.Animator(go, "Uga_walk_animation", "Uga_Fly_up", "Uga_Fly_down", "Uga_hit", "Uga_idle");
+        uga._animator = St.Animator(go, "Uga_walk_animation", "Uga_Fly_up", "Uga_Fly_down", "Uga_hit", "Uga_idle");
 
-        var manager = Rn.Make("GameManager").AddComponent<UgaQuestGameManager>().Set("_tileLayout", Rn.Layout(QuestName.UGA_QUEST))
-            .Set("_parallaxManager", Rn.Parallax(1f)).Set("_levelCompletionTime", 12f).Set("_ugaController", uga);
+        var manager = St.Make("GameManager").AddComponent<UgaQuestGameManager>().Set("_tileLayout", Rn.Layout(QuestName.UGA_QUEST))
+            .Set("_parallaxManager", Rn.Parallax()).Set("_levelCompletionTime", 12f).Set("_ugaController", uga);
         manager.totalBolt = 3;
         var ui = Rn.Hud<UgaGameUIController>("_boltCounter", "main");
         ui.ugaController = uga;
-        Rn.Button("Tap", ui.transform, ui, "OnTapClicked");
+        St.Button("Tap", ui.transform, ui, "OnTapClicked");
     }
 
     // Paolo falls under gravity; a tap anywhere sends him up. Columns (a top and a bottom block around a
     // 4-unit gap) enter at x 10 and leave at x -12.
     static void PaoloFlyer()
     {
-        Rn.Camera();
+        St.Camera();
         Rn.Particles("Smoke_puff");
         for (int i = 0; i < 5; i++)
         {
@@ -221,11 +169,11 @@ public static partial class Scenes
             Rn.Box("Bottom", column.transform, 0, -2 - 3 - i * 0.2f, 1, 6);
             Host.RegisterAsset("Column " + i, column);
         }
-        Rn.Make("Columns").AddComponent<PaoloQuestLayoutManager>().Set("_columnAddXPos", 10f);
+        St.Make("Columns").AddComponent<PaoloQuestLayoutManager>().Set("_columnAddXPos", 10f);
         Rn.Box("Ground", null, 0, -5.5f, 20, 1, "Ground");
 
         var paolo = Rn.Box("Paolo", null, -4, 0, 1, 1).AddComponent<PaoloController>();
         paolo.Set("_rigidbody2D", paolo.GetComponent<Rigidbody2D>());
-        Rn.Make("GameManager").AddComponent<PaoloQuestManager>().Set("_parallaxManager", Rn.Parallax(1f));
+        St.Make("GameManager").AddComponent<PaoloQuestManager>().Set("_parallaxManager", Rn.Parallax());
     }
 }

@@ -209,7 +209,7 @@ public static partial class Scenes
         var ladder = St.Sprite("Ladder", null, 2, 0, 1, 8, false);
         var janet = St.Sprite("Janet", null, -6, -3.16f, 1, 1.5f, false);
         St.Animator(janet, "Janet_Idle_animation", "Janet_Walking", "Janet_ladder_climming");
-        var hint = St.Sprite("Hint", null, 2.48f, 3.5f, 2, 1, false);
+        var hint = St.Sprite("HintArrow", null, 2.48f, 3.5f, 2, 1, false);
         hint.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
 
         var canvas = St.Canvas();

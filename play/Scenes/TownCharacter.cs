@@ -27,11 +27,9 @@ public static partial class Scenes
         return point;
     }
 
-    // A character in the scene, standing at position: Ref, Base (baseName = name, z sorted), 1.2 x 2.4 box collider, kinematic body,
-    // SFXPlayer, Draggable, Character (the town's CharInteractionsMap), and an Animator from "Idle" to a lasting state named as each trigger
-    // ("Hold Object"/"Let Go Of Object" Left/Right, "OnWear<w>" per wearable, then `triggers`; re-State them to add lengths);
-    // children "<name>Art" (Body and Face: CharacterBodyParts, orders 0 and 1), HoldPoints "Left Hand"/"Right Hand" (channel "Hand"),
-    // and a WearPoint "<w>" on the head per wearable (channel <w>); the points take items within 0.8 units and parent them.
+    // A town character at position: Ref, Base (baseName = name), 1.2 x 2.4 collider, Draggable, Character, and an Animator from "Idle" to a
+    // state named as each trigger: Hold/Let Go Of Object Left|Right, OnWear<w>, then `triggers` (re-State them to time them); "<name>Art" with
+    // body parts Body/Face; HoldPoints "Left Hand"/"Right Hand" (channel "Hand") and a WearPoint "<w> Point" per wearable (channel <w>).
     static Character MakeCharacter(Town town, string name, Vector2 position, string[] wearables = null, params string[] triggers)
     {
         wearables = wearables ?? new string[0];
@@ -68,10 +66,10 @@ public static partial class Scenes
             piece.AddComponent<CharacterBodyPart>();
         }
 
-        TownSnapPoint<HoldPoint>(go.transform, "Left Hand", -0.7f, 0f, "Hand", 0.8f).hand = HoldPoint.Hand.Left;
-        TownSnapPoint<HoldPoint>(go.transform, "Right Hand", 0.7f, 0f, "Hand", 0.8f).hand = HoldPoint.Hand.Right;
+        TownSnapPoint<HoldPoint>(go.transform, "Left Hand", -0.7f, 0f, "Hand", 1f).hand = HoldPoint.Hand.Left;
+        TownSnapPoint<HoldPoint>(go.transform, "Right Hand", 0.7f, 0f, "Hand", 1f).hand = HoldPoint.Hand.Right;
         foreach (var wearable in wearables)
-            TownSnapPoint<WearPoint>(go.transform, wearable + " Point", 0f, 1.35f, wearable, 0.8f).Set("wearableName", wearable);
+            TownSnapPoint<WearPoint>(go.transform, wearable + " Point", 0f, 1.35f, wearable, 1f).Set("wearableName", wearable);
         return character;
     }
 }

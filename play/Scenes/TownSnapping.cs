@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using Ludiq.Reflection;
 using UnityEngine;
 
-// The town's snapping, holding and wearing, and its quest: Mia holds items in her hands ("Hand" channel) and
-// wears a hat ("Hat"); a tray on the table takes several cups; a wall shelf keeps its book, which snaps back;
+// The town's snapping, holding and wearing, and its quest: Mia holds the cup or mug in a hand ("Hand" channel)
+// and wears a hat ("Hat"); a tray on the table takes several of them; a wall shelf keeps its book, which snaps back;
 // the quest board asks to tap the doorbell, then to put the flower in its pot.
 public static partial class Scenes
 {
@@ -12,6 +12,7 @@ public static partial class Scenes
         MakeCharacter(town, "Mia", new Vector2(-3.5f, -3.2f), new[] { "Hat" });
         SnappableItem(town.Item("Hat", -6.4f, -2.4f, 0.8f, 0.5f), "Hat");
         SnappableItem(town.Item("Cup", -6.4f, -3.6f, 0.5f, 0.6f), "Hand").Set("timeToReachSnapPoint", 0.6f).shouldSetOrderInLayer = true;
+        SnappableItem(town.Item("Mug", 5f, 0.5f, 0.5f, 0.6f), "Hand");
 
         // The tray: a draggable holder whose spot lerps cups to it; the fixer stops that lerp when the tray is picked up.
         var tray = town.Item("Tray", 3.2f, 1f, 1.6f, 0.3f);

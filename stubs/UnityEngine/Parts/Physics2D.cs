@@ -17,7 +17,8 @@ namespace UnityEngine
         }
 
         public Collider2D collider => m_Collider;
-        public Transform transform => m_Collider != null ? m_Collider.transform : null;
+        // The hit collider's body's transform when it has one (a child collider reports its body's object), as Unity does.
+        public Transform transform => rigidbody != null ? rigidbody.transform : m_Collider != null ? m_Collider.transform : null;
         public Rigidbody2D rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
         public Vector2 point => m_Point;
         public Vector2 normal => m_Normal;

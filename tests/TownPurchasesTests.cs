@@ -1,0 +1,113 @@
+using System;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+
+public class TownPurchasesTests : IDisposable
+{
+    public void Dispose() => FakeStore.ClearApprovals();
+
+    // Taps the Workshop's lock, clicks OK and answers the grown-up's sum, rightly or not.
+    static Harness ToTheSum(Harness h, bool right)
+    {
+        h.Run("wait 3", "tap 7.6 1");
+        Assert.NotNull(h.Find("CallGrownupOverlay"));
+        h.Run("click OK");
+        var q = h.Find("Question").GetComponent<Text>().text.Split(' ');
+        int answer = int.Parse(q[0]) + (q[1] == "+" ? 1 : -1) * int.Parse(q[2]);
+        for (int i = 1; i <= 3; i++)
+            if ((h.Find("Option" + i).GetComponentInChildren<Text>().text == answer.ToString()) == right)
+                return h.Run("click Option" + i);
+        throw new InvalidOperationException("no such option");
+    }
+
+    static bool Unlocked(Harness h, string section, params string[] items)
+    {
+        bool open = h.Find(section + "Lock") == null;
+        foreach (var item in items) Assert.Equal(open, h.Find(item) != null);
+        return open;
+    }
+
+    [Fact]
+    public void AnApprovedPurchaseUnlocksTheSectionStoresItsFlagLogsItAndHidesBuyAll()
+    {
+        using var h = ToTheSum(new Harness("Game"), true);
+        Assert.Equal("$2.99", h.Find("Price").GetComponent<Text>().text);
+        Assert.False(h.Find("InputHandler").GetComponent<InputHandler>().EnableInputs);
+        FakeStore.ApproveNextPurchase("town_workshop");
+        h.Run("click Buy", "wait 0.2");
+
+        Assert.True(Unlocked(h, "Workshop", "Workbench", "Hammer", "Saw"));
+        Assert.Equal(h.Find("WorkbenchSpot").transform, h.Find("Hammer").transform.parent);  // its snap point is in play
+        Assert.True(Utility.StorageHelper.GetBool("WorkshopUnlocked"));
+        Assert.Null(h.Find("WorkshopBuyOverlay"));
+        Assert.Null(h.Find("BuyAllSections"));
+        Assert.True(h.Find("InputHandler").GetComponent<InputHandler>().EnableInputs);
+        var log = h.Log.ToString();
+        Assert.Contains("LockedSection 'Workshop': purchased and unlocked", log);
+        Assert.Contains("Playing Clip: WorkshopUnlocked", log);
+        Assert.Contains("Answers LogPurchase town_workshop price=2.99 currency=USD success=True", log);
+        Assert.Contains("GoogleAnalytics LogItem name=IAP:town_workshop", log);
+        Assert.False(Unlocked(h, "Garden", "Planter", "Gnome"));
+    }
+
+    [Fact]
+    public void ADeclinedPurchaseShowsTheErrorAndClosingLeavesTheSectionLockedAndTappableAgain()
+    {
+        using var h = ToTheSum(new Harness("Game"), true);
+        h.Run("click Buy", "wait 0.2");
+        Assert.Contains("[billing] purchase town_workshop declined", h.Log.ToString());
+        Assert.NotNull(h.Find("ErrorOverlay"));
+        Assert.Contains("Playing Clip: Oops", h.Log.ToString());
+
+        h.Run("click Close");
+        Assert.Null(h.Find("ErrorOverlay"));
+        Assert.False(Unlocked(h, "Workshop", "Workbench", "Hammer", "Saw"));
+        Assert.False(Utility.StorageHelper.GetBool("WorkshopUnlocked"));
+        Assert.NotNull(h.Find("BuyAllSections"));
+        h.Run("tap 7.6 1");
+        Assert.NotNull(h.Find("CallGrownupOverlay"));
+    }
+
+    [Fact]
+    public void AWrongAnswerShowsTheErrorOverlayWithTheOopsLine()
+    {
+        using var h = ToTheSum(new Harness("Game"), false);
+        Assert.NotNull(h.Find("ErrorOverlay"));
+        Assert.Null(h.Find("AgeGate"));
+        Assert.Null(h.Find("WorkshopBuyOverlay"));
+        Assert.Contains("Playing Clip: Oops", h.Log.ToString());
+    }
+
+    [Fact]
+    public void AProductWithNoPriceInTheStoreGoesToTheErrorOverlay()
+    {
+        using var h = new Harness();
+        FakeStore.Prices["town_workshop"] = "";
+        try
+        {
+            ToTheSum(h.Run("load Game"), true);
+            Assert.NotNull(h.Find("ErrorOverlay"));
+            Assert.Null(h.Find("WorkshopBuyOverlay"));
+        }
+        finally { FakeStore.Prices.Remove("town_workshop"); }
+    }
+
+    [Fact]
+    public void ASectionBoughtBeforeUnlocksAtStartAndBuyAllGoesButRemoveAdsAloneKeepsIt()
+    {
+        using var h = new Harness();
+        Utility.StorageHelper.SetBool("RemoveAds", true);
+        h.Run("load Game", "wait 3");
+        Assert.NotNull(h.Find("BuyAllSections"));
+        Assert.Contains("(remove_ads)=: True", h.Log.ToString());
+
+        Utility.StorageHelper.SetBool("GardenUnlocked", true);
+        h.Run("load Game", "wait 3");
+        Assert.True(Unlocked(h, "Garden", "Planter", "Gnome"));
+        Assert.Contains("LockedSection 'Garden': unlocked (purchased before)", h.Log.ToString());
+        Assert.Null(h.Find("BuyAllSections"));
+        Assert.False(Unlocked(h, "Workshop", "Workbench", "Hammer", "Saw"));
+    }
+}
