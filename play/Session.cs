@@ -204,6 +204,10 @@ public class Session
         var renderer = go.GetComponent<SpriteRenderer>();
         if (renderer != null && renderer.sprite != null) sb.Append(" sprite=").Append(renderer.sprite.name);
         if (renderer != null && !renderer.color.Equals(Color.white)) sb.Append(" color=").Append(renderer.color);
+        var mesh = go.GetComponent<Anima2D.SpriteMeshInstance>();
+        if (mesh != null && mesh.spriteMesh != null) sb.Append(" mesh=").Append(mesh.spriteMesh.name);
+        var (layer, order) = renderer != null ? (renderer.sortingLayerName, renderer.sortingOrder) : mesh != null ? (mesh.sortingLayerName, mesh.sortingOrder) : ("Default", 0);
+        if (layer != "Default" || order != 0) sb.Append(" sorting=").Append(layer).Append('/').Append(order);
         var image = go.GetComponent<Image>();
         if (image != null && image.sprite != null) sb.Append(" image=").Append(image.sprite.name);
         if (image != null && !image.color.Equals(Color.white)) sb.Append(" color=").Append(image.color);
@@ -214,5 +218,7 @@ public class Session
         if (button != null) sb.Append(button.interactable ? " [button]" : " [button, off]");
         var slider = go.GetComponent<Slider>();
         if (slider != null) sb.Append(" value=").Append(slider.value.ToString("0.##", CultureInfo.InvariantCulture));
+        var source = go.GetComponent<AudioSource>();
+        if (source != null && source.isPlaying && source.clip != null) sb.Append(" playing=").Append(source.clip.name);
     }
 }

@@ -62,8 +62,6 @@ public class MarleController : JanetController
             return;
         }
 
-        base.FixedUpdate();
-
         // While jumping or off moveable ground, MoveLayout is cleared every step, so scrolling
         // stops until Right is held again at the idle x.
         if (!_isJump && _onMoveableGround)
@@ -84,6 +82,8 @@ public class MarleController : JanetController
             // Detaching while jumping means a parent's motion no longer carries the character.
             transform.SetParent(null);
         }
+        // After the jump checks above: the base step consumes _isJump.
+        base.FixedUpdate();
 
         if (GameInputController.Left && !_isDead)
         {
@@ -140,6 +140,7 @@ public class MarleController : JanetController
         
         _OnAir = false;
         _isGrounded = true;
+        _onMoveableGround = false;
 
         if (!_isJump && _animator != null && !GameInputController.Left && !GameInputController.Right)
         {

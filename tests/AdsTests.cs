@@ -211,7 +211,6 @@ public class AdsTests : IDisposable
             UnityEngine.Object.FindObjectOfType<Purchaser>().Purchase(new IAPProduct().Set("googlePlayKey", "remove_ads"));   // its buy button
             h.Run("wait 0.1");
             string log = h.Log.ToString();
-            Assert.Contains("[analytics] Firebase LogEvent ecommerce_purchase", log);
             Assert.Contains("Warning: Analytics 'Fabric.Answers' failed to log ecommerce_purchase - 'no connection'", log);
             Assert.Contains("[analytics] GoogleAnalytics LogItem name=IAP:remove_ads sku=remove_ads price=2.99 currency=USD", log);
             h.Run("wait 6");

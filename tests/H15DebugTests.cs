@@ -8,24 +8,17 @@ public class H15DebugTests
 {
     readonly ITestOutputHelper o;
     public H15DebugTests(ITestOutputHelper o) { this.o = o; }
-    string L(Harness h, string n)
-    {
-        var i = h.Find(n).GetComponent<Ingredient>();
-        var set = (HashSet<Collider2D>)typeof(Ingredient).GetField("collidedWithList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(i);
-        var s = n + ":";
-        foreach (var c in set) s += " " + (c ? c.name : "dead");
-        return s;
-    }
+    static object F(object x, string f) => x.GetType().GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(x);
     [Fact]
     public void Dbg()
     {
-        using var h = new Harness("Game");
+        using var h = Harness.Town();
         h.Run("wait 3", "drag 6.1 -4.8 0.1 -4.8");
-        o.WriteLine(L(h, "Flour") + " | " + L(h, "Stone"));
-        h.Run("drag 8.4 -4.4 7.6 -3.6", "wait 1");
-        o.WriteLine(L(h, "Flour") + " | " + L(h, "Stone"));
-        h.Session.Run("drag 7.6 -3.6 8.4 -4.4");
-        o.WriteLine(L(h, "Flour") + " | " + L(h, "Stone"));
+        var apple = h.Find("Apple");
+        o.WriteLine("cam " + Camera.main.transform.position);
+        h.Run("drag 10.4 -4.6 11.8 -2.8");
+        var leo = h.Find("Leo").GetComponent<Character>();
+        o.WriteLine(apple.transform.position + " " + F(apple.GetComponent<Edible>(), "canBeConsumed") + " " + apple.GetComponent<Animator>().CurrentStateName + " leo " + F(leo, "canConsumeEdibles"));
         o.WriteLine(h.Log.ToString());
     }
 }

@@ -22,6 +22,17 @@ public sealed class Harness : IDisposable
         if (scene != null) Run("load " + scene);
     }
 
+    // The town (`Game`) on a fresh data folder where the first-time tutorial is already done, so input is on at start.
+    public static Harness Town() => new Harness().TutorialDone().Run("load Game");
+
+    // Stores the town's tutorial as completed, as the game itself does (Utility.StorageHelper, saved).
+    public Harness TutorialDone()
+    {
+        Utility.StorageHelper.SetBool(Scenes.TutorialKey, true);
+        PlayerPrefs.Save();
+        return this;
+    }
+
     public Harness Run(params string[] lines)
     {
         foreach (var line in lines) Session.Run(line);

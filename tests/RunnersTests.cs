@@ -4,6 +4,10 @@ using Xunit;
 
 public class RunnersTests
 {
+    // The scroll speed multiplier is a static of the scripts that another runner's test may have raised;
+    // a fresh game starts at 1.
+    public RunnersTests() { GameManager.GetCurrentSpeedMultiplyer = 1; }
+
     static string Text(Harness h, string name) => h.Find(name).GetComponent<Text>().text;
     static float FloorX(Harness h) => h.Find("floor_0(Clone)").transform.position.x;
 

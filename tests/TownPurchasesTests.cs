@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -8,10 +9,18 @@ public class TownPurchasesTests : IDisposable
 {
     public void Dispose() => FakeStore.ClearApprovals();
 
+    // The town with its tutorial done (input stays off until then) and these flags stored.
+    static Harness Town(params string[] flags)
+    {
+        var h = new Harness();
+        foreach (var flag in new[] { Scenes.TutorialKey }.Concat(flags)) Utility.StorageHelper.SetBool(flag, true);
+        return h.Run("load Game", "wait 3");
+    }
+
     // Taps the Workshop's lock, clicks OK and answers the grown-up's sum, rightly or not.
     static Harness ToTheSum(Harness h, bool right)
     {
-        h.Run("wait 3", "tap 7.6 1");
+        h.Run("tap 7.6 1");
         Assert.NotNull(h.Find("CallGrownupOverlay"));
         h.Run("click OK");
         var q = h.Find("Question").GetComponent<Text>().text.Split(' ');
@@ -32,7 +41,7 @@ public class TownPurchasesTests : IDisposable
     [Fact]
     public void AnApprovedPurchaseUnlocksTheSectionStoresItsFlagLogsItAndHidesBuyAll()
     {
-        using var h = ToTheSum(new Harness("Game"), true);
+        using var h = ToTheSum(Town(), true);
         Assert.Equal("$2.99", h.Find("Price").GetComponent<Text>().text);
         Assert.False(h.Find("InputHandler").GetComponent<InputHandler>().EnableInputs);
         FakeStore.ApproveNextPurchase("town_workshop");
@@ -55,7 +64,7 @@ public class TownPurchasesTests : IDisposable
     [Fact]
     public void ADeclinedPurchaseShowsTheErrorAndClosingLeavesTheSectionLockedAndTappableAgain()
     {
-        using var h = ToTheSum(new Harness("Game"), true);
+        using var h = ToTheSum(Town(), true);
         h.Run("click Buy", "wait 0.2");
         Assert.Contains("[billing] purchase town_workshop declined", h.Log.ToString());
         Assert.NotNull(h.Find("ErrorOverlay"));
@@ -73,7 +82,7 @@ public class TownPurchasesTests : IDisposable
     [Fact]
     public void AWrongAnswerShowsTheErrorOverlayWithTheOopsLine()
     {
-        using var h = ToTheSum(new Harness("Game"), false);
+        using var h = ToTheSum(Town(), false);
         Assert.NotNull(h.Find("ErrorOverlay"));
         Assert.Null(h.Find("AgeGate"));
         Assert.Null(h.Find("WorkshopBuyOverlay"));
@@ -83,11 +92,10 @@ public class TownPurchasesTests : IDisposable
     [Fact]
     public void AProductWithNoPriceInTheStoreGoesToTheErrorOverlay()
     {
-        using var h = new Harness();
         FakeStore.Prices["town_workshop"] = "";
         try
         {
-            ToTheSum(h.Run("load Game"), true);
+            using var h = ToTheSum(Town(), true);
             Assert.NotNull(h.Find("ErrorOverlay"));
             Assert.Null(h.Find("WorkshopBuyOverlay"));
         }
@@ -97,17 +105,17 @@ public class TownPurchasesTests : IDisposable
     [Fact]
     public void ASectionBoughtBeforeUnlocksAtStartAndBuyAllGoesButRemoveAdsAloneKeepsIt()
     {
-        using var h = new Harness();
-        Utility.StorageHelper.SetBool("RemoveAds", true);
-        h.Run("load Game", "wait 3");
-        Assert.NotNull(h.Find("BuyAllSections"));
-        Assert.Contains("(remove_ads)=: True", h.Log.ToString());
-
-        Utility.StorageHelper.SetBool("GardenUnlocked", true);
-        h.Run("load Game", "wait 3");
-        Assert.True(Unlocked(h, "Garden", "Planter", "Gnome"));
-        Assert.Contains("LockedSection 'Garden': unlocked (purchased before)", h.Log.ToString());
-        Assert.Null(h.Find("BuyAllSections"));
-        Assert.False(Unlocked(h, "Workshop", "Workbench", "Hammer", "Saw"));
+        using (var h = Town("RemoveAds"))
+        {
+            Assert.NotNull(h.Find("BuyAllSections"));
+            Assert.Contains("(remove_ads)=: True", h.Log.ToString());
+        }
+        using (var h = Town("GardenUnlocked"))
+        {
+            Assert.True(Unlocked(h, "Garden", "Planter", "Gnome"));
+            Assert.Contains("LockedSection 'Garden': unlocked (purchased before)", h.Log.ToString());
+            Assert.Null(h.Find("BuyAllSections"));
+            Assert.False(Unlocked(h, "Workshop", "Workbench", "Hammer", "Saw"));
+        }
     }
 }

@@ -126,8 +126,8 @@ public static partial class Scenes
     }
 
     // Uga runs in the lower lane; Tap (the screen-wide button) flies her to the upper lane and back. The
-    // level scrolls 3.5 units/s: bolts meet her after 1.4 s (lower lane), 4.9 s and 7.2 s (upper), 11.8 s
-    // (lower); rocks after 4.1 s (lower) and 10.2 s (upper). 12 s and 3 bolts complete the level.
+    // level scrolls 3.5 units/s: bolts meet her after 1.2 s (lower lane), 4.7 s and 7 s (upper), 11.5 s
+    // (lower); rocks after 4.2 s (lower) and 10.2 s (upper). 12 s and 3 bolts complete the level.
     static void UgaRunner()
     {
         St.Camera();
@@ -156,7 +156,7 @@ public static partial class Scenes
     }
 
     // Paolo falls under gravity; a tap anywhere sends him up. Columns (a top and a bottom block around a
-    // 4-unit gap) enter at x 10 and leave at x -12.
+    // gap of 4 to 5.6 units) enter at x 10 and leave at x -12.
     static void PaoloFlyer()
     {
         St.Camera();

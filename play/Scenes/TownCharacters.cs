@@ -12,8 +12,6 @@ public static partial class Scenes
         new GameObject("MicList").AddComponent<MicList>();
         new GameObject("InteractionPointsList").AddComponent<InteractionPointsList>();
         town.Config.charToMicProximityThreshold = 1.2f;
-        // The town's music, playing from the start: the music stand stops it.
-        town.Audio.Set("backgroundTrack", Clip("TownTheme", 120f)).Set("playBGTrackOnAwake", true);
 
         var stage = Decor("Stage", null, 12.75f, 1.8f, 6.5f, 1.6f);
         stage.transform.position = new Vector3(12.75f, 1.8f, 5f);
@@ -33,7 +31,14 @@ public static partial class Scenes
         StagePoint("Santa Throne", 12.2f, 3.6f, 1.4f, 1.8f);
 
         StageCharacter(town, "Ruby", new Vector2(12.4f, 2.4f), "Wave", "MicDialogueJoke", "MicDialogueSong", "MicDialogueRiddle");
-        StageCharacter(town, "Otto", new Vector2(14.2f, 3.2f), "Bow", "MicDialogueWeather", "MicDialogueStory");
+        var otto = StageCharacter(town, "Otto", new Vector2(14.2f, 3.2f), "Bow", "MicDialogueWeather", "MicDialogueStory");
+        // Otto's hair is an Anima2D skinned mesh, the third of his body parts.
+        var hair = new GameObject("Hair");
+        hair.transform.SetParent(otto.transform.Find("OttoArt"), false);
+        hair.transform.localPosition = new Vector3(0f, 1.25f, 0f);
+        hair.AddComponent<Anima2D.SpriteMeshInstance>().Set("m_SortingOrder", 2)
+            .Set("m_SpriteMesh", new Anima2D.SpriteMesh { name = "otto-hair" }.Set("m_Sprite", Sprite.Blank("otto-hair", 120, 40)));
+        hair.AddComponent<CharacterBodyPart>();
         var rows = new List<CharacterInteractionsData>(town.Interactions.characterInteractions.dataArray) {
             new CharacterInteractionsData { Charactera = "Ruby", Characterb = "Otto", Triggera = "Wave" },
             new CharacterInteractionsData { Charactera = "Otto", Characterb = "Ruby", Triggera = "Bow" } };
@@ -51,11 +56,12 @@ public static partial class Scenes
 
     // A stage character whose animator also has the mic's and the points' lines, a way back to Idle (the music stand
     // idles the others), and a "Brr" the throne may play.
-    static void StageCharacter(Town town, string name, Vector2 position, params string[] lines)
+    static Character StageCharacter(Town town, string name, Vector2 position, params string[] lines)
     {
         var triggers = new List<string>(lines) { "Introduction", "MusicStand", "Santa Throne" };
         var character = MakeCharacter(town, name, position, null, triggers.ToArray());
         ((AnimatorController)character.GetComponent<Animator>().runtimeAnimatorController).Transition(null, "Idle", "Idle");
         character.GetComponent<SFXPlayer>().brrClip = Clip("Brr", 1f);
+        return character;
     }
 }

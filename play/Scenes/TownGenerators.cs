@@ -3,7 +3,7 @@ using Ludiq.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The town's far left, around the Garden's lock (x -15..-9, y -3..3): the fridge (a Generator of juice and yogurt, one at
+// The town's far left, around the Garden's lock (x -15..-9, y -3..3): the fridge (a Generator of soda and yogurt, one at
 // a time) right of the lock and the bin (a Destroyer) on the ground below it; the mailbox (a Tappable: a tap opens it,
 // the next raises its flag and hides its letter, then round again); and the moving decorations: a car driving in along
 // the top street, a bird flying its loop, a drifting cloud, a windmill, a poster changed by a tap, a flickering lamp,
@@ -16,7 +16,7 @@ public static partial class Scenes
             .State("Generating", 0.5f, next: "Idle").State("Empty", 0.5f, next: "Idle")
             .Transition(null, "Generating", "OnGenerate").Transition(null, "Empty", "OnCantGenerate"));
         var generator = fridge.AddComponent<Generator>();
-        generator.generatedObjects = new List<Generated> { GeneratedItem(town, "Juice", 0.4f, 0.7f), GeneratedItem(town, "Yogurt", 0.5f, 0.4f) };
+        generator.generatedObjects = new List<Generated> { GeneratedItem(town, "Soda", 0.4f, 0.7f), GeneratedItem(town, "Yogurt", 0.5f, 0.4f) };
         generator.generatedStartPosition = Spot("FridgeDoor", fridge.transform, 0f, 0.8f);
         generator.generatedEndPosition = Spot("FridgeShelf", fridge.transform, 0.9f, 0.4f);
         generator.maxObjsGenerated = 1;
@@ -43,6 +43,7 @@ public static partial class Scenes
         // The car drives in from off the left edge and stops its wheels; its exhaust puff goes after 3 s.
         var car = Decor("Car", null, -17.5f, 3.4f, 1.6f, 0.6f).AddComponent<Car>();
         car.xValue = -13.8f;
+        car.time = 2.5f;
         foreach (var (wheel, x) in new[] { ("BackWheel", -0.5f), ("FrontWheel", 0.5f) })
             car.wheel.Add(Decor(wheel, car.transform, x, -0.35f, 0.3f, 0.3f).AddComponent<Rotate>().gameObject);
         Decor("Exhaust", car.transform, -0.95f, -0.2f, 0.3f, 0.2f).AddComponent<DestroyGameObject>().destroyTimeInterval = 3f;

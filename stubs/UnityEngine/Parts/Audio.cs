@@ -142,8 +142,12 @@ namespace UnityEngine.Audio
 
         public AudioMixer audioMixer { get; }
 
-        /// <summary>Makes this the mixer's active snapshot at once (no fade is simulated).</summary>
-        public void TransitionTo(float timeToReach) { audioMixer.ActiveSnapshot = this; }
+        /// <summary>Makes this the mixer's active snapshot at once (no fade is simulated); a change is reported to the host.</summary>
+        public void TransitionTo(float timeToReach)
+        {
+            if (audioMixer.ActiveSnapshot != this) Host.Output.WriteLine("[audio] " + audioMixer.name + " snapshot " + name);
+            audioMixer.ActiveSnapshot = this;
+        }
     }
 
     public partial class AudioMixerGroup : Object
