@@ -134,14 +134,16 @@ public class Session
         Host.Step(0.05f);
     }
 
-    // The first active object of that name, searched depth first from the scene's roots.
+    // The first active object of that name, searched depth first from the scene's roots; failing that, the first
+    // copy of one made by Instantiate ("<name>(Clone)"), such as the town's objects rebuilt from the saved game.
     public static GameObject FindObject(string name)
     {
-        foreach (var root in Host.Roots())
-        {
-            var found = Find(root.transform, name);
-            if (found != null) return found;
-        }
+        foreach (var wanted in new[] { name, name + "(Clone)" })
+            foreach (var root in Host.Roots())
+            {
+                var found = Find(root.transform, wanted);
+                if (found != null) return found;
+            }
         return null;
     }
 

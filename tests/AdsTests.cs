@@ -13,7 +13,11 @@ public class AdsTests : IDisposable
     readonly string data = Path.Combine(Path.GetTempPath(), "play-ads-" + Guid.NewGuid().ToString("N"));
     static readonly string Shipped = Path.Combine(Session.PlayRoot(), "..", "stubs", "promo");
 
-    public void Dispose() => Environment.SetEnvironmentVariable("PLAY_PROMO_ROOT", null);
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("PLAY_PROMO_ROOT", null);
+        if (Directory.Exists(data)) Directory.Delete(data, true);
+    }
 
     // A copy of the promo server's stand-in with the config's elements replaced, used by the next launches.
     void Server(params (string element, string value)[] set)
@@ -25,7 +29,7 @@ public class AdsTests : IDisposable
             Directory.CreateDirectory(Path.GetDirectoryName(to));
             File.Copy(file, to, true);
         }
-        string config = Path.Combine(root, "android", "v1", "com.dordator.town.xml");
+        string config = Path.Combine(root, "android", "v1", "com.example.town.xml");
         string xml = File.ReadAllText(config);
         foreach (var (element, value) in set)
             xml = value == null ? Regex.Replace(xml, $"<{element}>.*</{element}>", "") : Regex.Replace(xml, $"<{element}>.*</{element}>", $"<{element}>{value}</{element}>");
@@ -70,7 +74,7 @@ public class AdsTests : IDisposable
         {
             Assert.Null(h.Find("AdsContainer"));
             h.Run("wait 1.5");
-            Assert.Equal(new[] { "close", "market://details?id=com.dordator.farm", "http://dordator.example/farm" }, Buttons(h));
+            Assert.Equal(new[] { "close", "market://details?id=com.example.farm", "http://example.com/farm" }, Buttons(h));
             h.Run("click close", "wait 0.1");
             Assert.Null(h.Find("AdsContainer"));
             Assert.Null(h.Find("AdsTint"));
@@ -83,23 +87,23 @@ public class AdsTests : IDisposable
     public void APromoLinkOpensOnlyAfterTheGrownUpAnswersTheAgeGateRight()
     {
         Server(("frequency", "1"), ("delay", "0"));
-        Launch(new[] { "wait 1", "click market://details?id=com.dordator.farm" }, h =>
+        Launch(new[] { "wait 1", "click market://details?id=com.example.farm" }, h =>
         {
             Assert.NotNull(h.Find("AgeGate"));
             AnswerAgeGate(h, right: false);
             Assert.Null(h.Find("AgeGate"));
             Assert.Empty(Host.OpenedUrls);
 
-            h.Run("click http://dordator.example/farm");
+            h.Run("click http://example.com/farm");
             AnswerAgeGate(h, right: true);
             Assert.Null(h.Find("AgeGate"));
-            Assert.Equal(new[] { "http://dordator.example/farm" }, Host.OpenedUrls);
+            Assert.Equal(new[] { "http://example.com/farm" }, Host.OpenedUrls);
         });
         // The next promo is the next directory's; its store link carries the referral params.
-        Launch(new[] { "wait 1", "click market://details?id=com.dordator.zoo" }, h =>
+        Launch(new[] { "wait 1", "click market://details?id=com.example.zoo" }, h =>
         {
             AnswerAgeGate(h, right: true);
-            Assert.Equal(new[] { "market://details?id=com.dordator.zoo&referrer=utm_source%3Dcom.dordator.town%26utm_medium%3Dcross_promo"
+            Assert.Equal(new[] { "market://details?id=com.example.zoo&referrer=utm_source%3Dcom.example.town%26utm_medium%3Dcross_promo"
                 + "%26utm_term%3Dmain_menu%26utm_campaign%3Dtown_menu" }, Host.OpenedUrls);
         });
     }
@@ -128,7 +132,7 @@ public class AdsTests : IDisposable
     [Fact]
     public void RemoteConfigParsesItsElementsAndClampsFrequencyAndDelay()
     {
-        var shipped = RemoteConfig.Create(File.ReadAllText(Path.Combine(Shipped, "android", "v1", "com.dordator.town.xml")));
+        var shipped = RemoteConfig.Create(File.ReadAllText(Path.Combine(Shipped, "android", "v1", "com.example.town.xml")));
         Assert.Equal((true, 3, 5), (shipped.ShowHouseAds, shipped.Frequency, shipped.Delay));
         Assert.Equal(new[] { "farm", "zoo" }, shipped.Dir);
         Assert.Equal(("{bundleID}", (string)null, "town_menu"), (shipped.UtmSource, shipped.UtmMedium, shipped.UtmCampaign));
@@ -150,7 +154,7 @@ public class AdsTests : IDisposable
 
         var promotion = Promotion.Create(xml, "com.x.y", "{bundleID}", "promo", "", "c1", "image_m");
         Assert.Equal("&referrer=utm_source%3Dcom.x.y%26utm_medium%3Dpromo%26utm_term%3D%26utm_campaign%3Dc1", promotion.ReferralURLParams);
-        Assert.Equal(new[] { "close", "market://details?id=com.dordator.farm", "http://dordator.example/farm" }, promotion.events.Select(e => e.Click));
+        Assert.Equal(new[] { "close", "market://details?id=com.example.farm", "http://example.com/farm" }, promotion.events.Select(e => e.Click));
     }
 
     [Fact]
@@ -180,7 +184,7 @@ public class AdsTests : IDisposable
         Assert.Contains("OnMainMenuStart: DISABLED", off);
         Assert.DoesNotContain("[ads] interstitial shown", off);
 
-        File.Delete(Path.Combine(data, "promo", "android", "v1", "com.dordator.town.xml"));
+        File.Delete(Path.Combine(data, "promo", "android", "v1", "com.example.town.xml"));
         string failed = Launch(new[] { "wait 8" });
         Assert.Contains("Error: AdsManager's DataClient failed to initialize", failed);
         Assert.Contains("[ads] interstitial shown", failed);

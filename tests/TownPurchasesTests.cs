@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -12,8 +11,8 @@ public class TownPurchasesTests : IDisposable
     // The town with its tutorial done (input stays off until then) and these flags stored.
     static Harness Town(params string[] flags)
     {
-        var h = new Harness();
-        foreach (var flag in new[] { Scenes.TutorialKey }.Concat(flags)) Utility.StorageHelper.SetBool(flag, true);
+        var h = new Harness().TutorialDone();
+        foreach (var flag in flags) Utility.StorageHelper.SetBool(flag, true);
         return h.Run("load Game", "wait 3");
     }
 

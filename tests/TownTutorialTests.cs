@@ -34,8 +34,9 @@ public class TownTutorialTests
         Assert.True(Inputs(h));
         Assert.EndsWith("[audio] SFX snapshot Muted", h.Log.ToString().Trim());  // the preference again
 
+        h.Run("wait 0.2");
         Assert.Equal("TutorialDone", Playing(h));            // Zoe's one-shot track, then the loop again
-        h.Run("wait 2.5");
+        h.Run("wait 2");
         Assert.Equal("TownTheme", Playing(h));
         Assert.Contains("[audio] Music snapshot Temporary\n[audio] Music snapshot Default", h.Log.ToString().Replace("\r", ""));
         h.Run("drag -5 -3 4 2", "wait 2");
@@ -88,9 +89,9 @@ public class TownTutorialTests
         using var h = Harness.Town();
         var pool = h.Run("wait 3", "click SFXToggle", "wait 0.5", "click MusicToggle").Find("AudioSourcePool");
         Assert.Single(pool.GetComponents<AudioSource>());            // the SFX toggle's click came back for the music one
-        h.Run("click SFXToggle");
-        Assert.Equal(2, pool.GetComponents<AudioSource>().Length);   // one still playing is not handed out again
         Assert.Contains("[audio] SFX snapshot Muted", h.Log.ToString());
         Assert.NotNull(h.Find("SFXToggleOff"));
+        h.Run("click SFXToggle");
+        Assert.Equal(2, pool.GetComponents<AudioSource>().Length);   // one still playing is not handed out again
     }
 }

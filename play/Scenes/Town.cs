@@ -187,10 +187,10 @@ public static partial class Scenes
         TownRecipes(t);
         TownCharacters(t);
         TownGenerators(t);
-        TownSave(t);
         TownPurchases(t);
         TownTutorial(t);
         TownAds(t);
+        TownSave(t);      // last: it makes the prefabs of every saved object the parts above placed
     }
 
     // An edge strip, a child of the camera, 10% of the view in from its side.

@@ -43,10 +43,10 @@ public static partial class Scenes
         plate.transform.position = new Vector3(10.7f, -2.4f, 0f);
         plate.AddComponent<SpriteRenderer>().sprite = Sprite.Blank("plate", 80, 15);
         TownSnapPoint<SnapPoint>(plate.transform, "PlateSpot", 0f, 0.3f, "Food", 0.8f);
-        var apple = Kitchen(town, town.Item("Apple", 10.4f, -4.6f, 0.5f, 0.5f));
+        var apple = Kitchen(town, town.Item("Apple", 10.4f, -4.6f, 0.6f, 0.6f));
         apple.AddComponent<Edible>();
         apple.AddComponent<Snappable>().snapChannels = new List<SnapChannel> { TownChannel("Food") };
-        var juice = Kitchen(town, town.Item("Juice", 9.6f, -4.5f, 0.4f, 0.6f));
+        var juice = Kitchen(town, town.Item("Juice", 9.6f, -4.5f, 0.4f, 0.7f));
         juice.AddComponent<Edible>();
         juice.AddComponent<Liquid>();
 
@@ -55,7 +55,7 @@ public static partial class Scenes
         mouth.transform.SetParent(leo.transform, false);
         mouth.transform.localPosition = new Vector3(0f, 0.8f, 0f);
         var lips = mouth.AddComponent<BoxCollider2D>();
-        lips.size = new Vector2(0.5f, 0.3f);
+        lips.size = new Vector2(0.5f, 0.5f);
         lips.isTrigger = true;
         mouth.AddComponent<Mouth>();
     }

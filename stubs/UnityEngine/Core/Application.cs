@@ -10,7 +10,7 @@ namespace UnityEngine
     public static partial class Application
     {
         public static string version => "1.0";
-        public static string identifier => "com.dordator.town";
+        public static string identifier => "com.example.town";
         public static bool isEditor => Host.IsEditor;
 
         // $PLAY_DATA_DIR, else ~/.local/share/play-town; created on first use.
