@@ -11,30 +11,13 @@ public static partial class Scenes
         Host.RegisterScene("sliding_puzzle", SlidingPuzzle);
     }
 
-    // Small helpers of this file, kept apart from the other groups' helpers.
+    // Small helpers of this file; Make, Camera and Canvas come from Story.cs (St).
     static class Pz
     {
-        public static GameObject Make(string name, Transform parent = null, float x = 0, float y = 0, bool active = true)
-        {
-            var go = new GameObject(name);
-            if (parent != null) go.transform.SetParent(parent, false);
-            go.transform.localPosition = new Vector3(x, y, 0);
-            go.SetActive(active);
-            return go;
-        }
-
-        public static void Camera()
-        {
-            var cam = Make("Main Camera", null, 0, 0);
-            cam.transform.position = new Vector3(0, 0, -10);
-            cam.tag = "MainCamera";
-            cam.AddComponent<UnityEngine.Camera>();
-        }
-
         // A sprite on the Tile layer with a box collider of the sprite's size (units).
         public static GameObject Tile(string name, Transform parent, float x, float y, float size)
         {
-            var go = Make(name, parent, x, y);
+            var go = St.Make(name, parent, x, y);
             go.layer = LayerMask.NameToLayer("Tile");
             go.AddComponent<SpriteRenderer>().sprite = Sprite.Blank(name, (int)(size * 100), (int)(size * 100));
             go.AddComponent<BoxCollider2D>().size = new Vector2(size, size);
@@ -43,18 +26,11 @@ public static partial class Scenes
 
         public static Button Button(string name, Transform parent, Object target, string method)
         {
-            var go = Make(name, parent);
+            var go = St.Make(name, parent);
             go.AddComponent<Image>();
             var button = go.AddComponent<Button>();
             button.onClick.AddPersistentListener(target, method);
             return button;
-        }
-
-        public static Transform Canvas()
-        {
-            var go = Make("Canvas");
-            go.AddComponent<Canvas>();
-            return go.transform;
         }
     }
 
@@ -62,10 +38,10 @@ public static partial class Scenes
     static void HiddenObjects()
     {
         const string path = "HiddenObjects";
-        Pz.Camera();
+        St.Camera();
         var items = new HiddenObject[10];
         var ids = new int[10];
-        var room = Pz.Make("Room").transform;
+        var room = St.Make("Room").transform;
         for (int i = 0; i < items.Length; i++)
         {
             var tile = Pz.Tile("object_" + i, room, -6 + 3 * (i % 5), 1.5f - 3 * (i / 5), 1f);
@@ -73,24 +49,24 @@ public static partial class Scenes
             ids[i] = i;
             Host.RegisterAsset(path + "/objects/object_" + i, tile.GetComponent<SpriteRenderer>().sprite);
         }
-        var hint = Pz.Make("HintEffect", null, 0, 0, false).AddComponent<ParticleSystem>();
-        var found = Pz.Make("FoundEffect", null, 0, 0, false);
-        Pz.Make("GameManager").AddComponent<HiddenObjectGameManager>().Set("_allTileItems", items)
+        var hint = St.Make("HintEffect", null, 0, 0, false).AddComponent<ParticleSystem>();
+        var found = St.Make("FoundEffect", null, 0, 0, false);
+        St.Make("GameManager").AddComponent<HiddenObjectGameManager>().Set("_allTileItems", items)
             .Set("_allItemIds", ids).Set("_numObjectToFind", 5).Set("_hintEffect", hint).Set("_foundEffect", found);
 
         var listItem = Host.Prefab("HiddenObjectList");
         listItem.AddComponent<Image>();
         Host.RegisterAsset(path + "/HiddenObjectList", listItem);
 
-        var canvas = Pz.Canvas();
+        var canvas = St.Canvas();
         var ui = canvas.gameObject.AddComponent<HiddenObjectUIController>();
         var hintButton = Pz.Button("HintButton", canvas, ui, "OnShowHintClick");
         hintButton.interactable = false; // the first recharge enables it
-        var mask = Pz.Make("HintMask", hintButton.transform).AddComponent<Image>();
-        var panel = Pz.Make("ObjectivePanel", canvas, 0, 0, false);
+        var mask = St.Make("HintMask", hintButton.transform).AddComponent<Image>();
+        var panel = St.Make("ObjectivePanel", canvas, 0, 0, false);
         panel.AddComponent<Animation>().clip = new AnimationClip("ObjectivePanelCloseAnimation", 0.5f);
         Pz.Button("ObjectiveNextButton", panel.transform, ui, "Complete");
-        ui.Set("_tileParent", Pz.Make("ObjectList", canvas).transform).Set("_objectPrefabPath", path)
+        ui.Set("_tileParent", St.Make("ObjectList", canvas).transform).Set("_objectPrefabPath", path)
             .Set("_nextBtn", Pz.Button("NextButton", canvas, ui, "OnNextClick")).Set("_hintBtn", hintButton)
             .Set("_hintBtnMask", mask).Set("_ObjectivePanel", panel).Set("_nextSceneName", "main");
         SceneLoaderObject();
@@ -99,8 +75,8 @@ public static partial class Scenes
     // PuzzleGameManager scatters the six pieces of a 2x3 picture after 2 s; they snap back home.
     static void Jigsaw()
     {
-        Pz.Camera();
-        var board = Pz.Make("Board").transform;
+        St.Camera();
+        var board = St.Make("Board").transform;
         var tiles = new PuzzleObject[6];
         for (int i = 0; i < tiles.Length; i++)
         {
@@ -110,25 +86,25 @@ public static partial class Scenes
             tiles[i] = tile.AddComponent<PuzzleObject>().Set("_objectId", i);
         }
         // The finished picture: faded in when all pieces are home, and blinked by the hint button.
-        var picture = Pz.Make("HintPanel", null, 0, 0, false).AddComponent<SpriteRenderer>();
+        var picture = St.Make("HintPanel", null, 0, 0, false).AddComponent<SpriteRenderer>();
         picture.sprite = Sprite.Blank("picture", 240, 360);
         picture.color = new Color(1, 1, 1, 0);
-        var ending = Pz.Make("QuestEnding", null, 0, 0, false);
+        var ending = St.Make("QuestEnding", null, 0, 0, false);
 
-        var canvas = Pz.Canvas();
-        var dialog = Pz.Make("Dialog", canvas);
+        var canvas = St.Canvas();
+        var dialog = St.Make("Dialog", canvas);
         var talk = dialog.AddComponent<SimpleDialogUIController>();
         var end = dialog.AddComponent<GameEndingUIController>();
-        var dialogPanel = Pz.Make("DialogPanel", canvas, 0, 0, false);
+        var dialogPanel = St.Make("DialogPanel", canvas, 0, 0, false);
         talk.Set("_dialogPanel", dialogPanel).Set("_nextButton", Pz.Button("NextButton", dialogPanel.transform, talk, "OnNextClick"))
-            .Set("_dialogText", Pz.Make("DialogText", dialogPanel.transform).AddComponent<Text>())
+            .Set("_dialogText", St.Make("DialogText", dialogPanel.transform).AddComponent<Text>())
             .Set("_dialog", "Well done! The picture is whole again.").Set("_sceneToLoad", "main");
         end._hintBtn = Pz.Button("HintButton", canvas, end, "HintButtonClicked");
         end.Set("_hintGo", picture.gameObject).Set("_endingGo", ending)
-            .Set("_hintBtnMask", Pz.Make("HintMask", end._hintBtn.transform).AddComponent<Image>());
+            .Set("_hintBtnMask", St.Make("HintMask", end._hintBtn.transform).AddComponent<Image>());
 
-        var manager = Pz.Make("GameManager").AddComponent<PuzzleGameManager>();
-        manager.eventSystem = Pz.Make("EventSystem");
+        var manager = St.Make("GameManager").AddComponent<PuzzleGameManager>();
+        manager.eventSystem = St.Make("EventSystem");
         manager.Set("_puzzleTiles", tiles).Set("_dialogUiController", talk).Set("_questEndingGo", ending)
             .Set("_hintPanel", picture.gameObject);
         SceneLoaderObject();
@@ -137,13 +113,13 @@ public static partial class Scenes
     // PuzzleSolver lays out a 4x4 grid of numbered tiles with one gap and shuffles it.
     static void SlidingPuzzle()
     {
-        Pz.Camera();
+        St.Camera();
         var prefab = Host.Prefab("Tile");
         prefab.layer = LayerMask.NameToLayer("Tile");
         prefab.AddComponent<BoxCollider2D>().size = new Vector2(1.33f, 1.33f);
         prefab.AddComponent<PuzzleTile>().Set("_bg", prefab.AddComponent<SpriteRenderer>());
         var sprites = new Sprite[15];
         for (int i = 0; i < sprites.Length; i++) sprites[i] = Sprite.Blank("tile_" + i, 133, 133);
-        Pz.Make("SlidingPuzzle").AddComponent<PuzzleSolver>().Set("_bgSpriteList", sprites).Set("_tilePrefab", prefab);
+        St.Make("SlidingPuzzle").AddComponent<PuzzleSolver>().Set("_bgSpriteList", sprites).Set("_tilePrefab", prefab);
     }
 }
