@@ -23,8 +23,8 @@ public class Interaction
     private AnimatorParameter animatorParameter;
 
     /// <summary>
-    /// Type.None does nothing. Event passes the Argument objects themselves rather than their bool,
-    /// string, int or object values.
+    /// Type.None does nothing. Event passes each Argument's bool, string, int or object value, as its
+    /// type says.
     /// </summary>
     public void Invoke()
     {
@@ -42,7 +42,8 @@ public class Interaction
             object[] args = new object[methodArgs.Length];
             for (int i = 0; i < methodArgs.Length; i++)
             {
-                args[i] = methodArgs[i];
+                Argument arg = methodArgs[i];
+                args[i] = arg.IsBool ? arg.boolValue : arg.IsString ? arg.stringValue : arg.IsInt ? arg.intValue : (object)arg.objectReferenceValue;
             }
             // invokes the targetMethod with the provided args
             targetMethod.Invoke(args);

@@ -28,7 +28,8 @@ public static partial class Scenes
         bin.GetComponent<BoxCollider2D>().isTrigger = true;
         bin.AddComponent<Destroyer>();
 
-        // The mailbox: list 1 sets its animator's trigger, list 2 calls SpriteChanger and the letter's EnableDisable.
+        // The mailbox: list 1 sets its animator's trigger and shows the letter (EnableDisable), list 2 calls
+        // SpriteChanger and hides the letter through SetActive with a bool argument.
         var mailbox = Decor("Mailbox", null, -14.5f, -4f, 0.8f, 1.2f);
         mailbox.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 1.2f);
         var lid = mailbox.AddComponent<Animator>();
@@ -36,9 +37,12 @@ public static partial class Scenes
         mailbox.AddComponent<SpriteChanger>().Set("sprite01", Sprite.Blank("mailbox-flag-up", 80, 120));
         var letter = Decor("Letter", mailbox.transform, 0f, 0.7f, 0.4f, 0.3f);
         letter.AddComponent<EnableDisable>();
-        var calls = new List<Interaction> { MethodCall(mailbox, "SetSprite01"), MethodCall(letter, "Disable") };
+        var open = new List<Interaction> { new Interaction().Set("type", Interaction.Type.Animation)
+            .Set("animatorParameter", new AnimatorParameter(lid, "Open")), MethodCall(letter, "Enable") };
+        var calls = new List<Interaction> { MethodCall(mailbox, "SetSprite01"),
+            MethodCall(letter, "SetActive", new Argument { type = Argument.Type.Bool, boolValue = false }) };
         mailbox.AddComponent<Tappable>().Set("onReachedEnd", Tappable.OnReachedEndStrategy.Loop).Set("interactionsMasterList",
-            new List<InteractionList> { BoardTriggers(lid, "Open"), new InteractionList().Set("interactions", calls) });
+            new List<InteractionList> { new InteractionList().Set("interactions", open), new InteractionList().Set("interactions", calls) });
 
         // The car drives in from off the left edge and stops its wheels; its exhaust puff goes after 3 s.
         var car = Decor("Car", null, -17.5f, 3.4f, 1.6f, 0.6f).AddComponent<Car>();
@@ -115,9 +119,9 @@ public static partial class Scenes
     }
 
     // An interaction calling that method (no arguments) on the target's components.
-    static Interaction MethodCall(GameObject target, string method)
+    static Interaction MethodCall(GameObject target, string method, params Argument[] args)
     {
         return new Interaction().Set("type", Interaction.Type.Event).Set("targetObject", target)
-            .Set("targetMethod", new UnityMember(target, method)).Set("methodArgs", new Argument[0]);
+            .Set("targetMethod", new UnityMember(target, method)).Set("methodArgs", args);
     }
 }
