@@ -30,11 +30,6 @@ public class LockedSection : MonoBehaviour
     private bool isInPurchaseFlow;
     private InputHandler inputHandler;
 
-    private void Awake()
-    {
-        SetItemsActive(false);
-    }
-
     private void OnDestroy()
     {
         StopListeningForTaps();
@@ -42,7 +37,8 @@ public class LockedSection : MonoBehaviour
 
     /// <summary>
     /// Called once the scene is loaded: unlocks at once if the product was already purchased,
-    /// otherwise starts listening for taps on the lock.
+    /// otherwise hides the items and starts listening for taps on the lock. The items stay active
+    /// until then, so the scene's start (their fall, their snap points) reaches them as it does the others.
     /// </summary>
     public void Initialize()
     {
@@ -52,6 +48,7 @@ public class LockedSection : MonoBehaviour
             return;
         }
 
+        SetItemsActive(false);
         inputHandler = InputHandler.Instance;
         inputHandler.OnTapEndEvent.AddListener(lockObject, OnLockTapped);
     }
@@ -149,8 +146,8 @@ public class LockedSection : MonoBehaviour
     }
 
     /// <summary>
-    /// Takes the fabricated objects with the saved ids as this section's items, hiding them while
-    /// it is locked. Ids that are not found are left out.
+    /// Takes the fabricated objects with the saved ids as this section's items. Ids that are not
+    /// found are left out.
     /// </summary>
     public void DeserializeRefs(LockedSectionData data, Func<string, GameObject> getGameObject)
     {
@@ -162,11 +159,6 @@ public class LockedSection : MonoBehaviour
             {
                 lockedItems.Add(item);
             }
-        }
-
-        if (isLocked)
-        {
-            SetItemsActive(false);
         }
     }
 
@@ -214,8 +206,8 @@ public class LockedSection : MonoBehaviour
             lockObject.SetActive(false);
         }
 
-        // The items were inactive when the scene spawned its Draggables and initialized its
-        // SnapPoints, so theirs are spawned and initialized here.
+        // The items were hidden since the scene's start, so they are spawned and their SnapPoints
+        // initialized again here.
         foreach (GameObject item in lockedItems)
         {
             Draggable draggable = item != null ? item.GetComponent<Draggable>() : null;

@@ -22,8 +22,8 @@ public sealed class Harness : IDisposable
         if (scene != null) Run("load " + scene);
     }
 
-    // The town (`Game`) on a fresh data folder where the first-time tutorial is already done, so input is on at start.
-    public static Harness Town() => new Harness().TutorialDone().Run("load Game");
+    // The town (`Game`) on a fresh (or that) data folder where the first-time tutorial is already done, so input is on at start.
+    public static Harness Town(string dataDir = null) => new Harness(null, dataDir).TutorialDone().Run("load Game");
 
     // Stores the town's tutorial as completed, as the game itself does (Utility.StorageHelper, saved).
     public Harness TutorialDone()

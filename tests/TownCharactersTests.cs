@@ -10,11 +10,11 @@ public class TownCharactersTests
     static SpriteRenderer Sprite(Harness h, string name) => h.Find(name).GetComponent<SpriteRenderer>();
     static int Order(Harness h, string character, string part) => h.Find(character + "Art").transform.Find(part).GetComponent<SpriteRenderer>().sortingOrder;
 
-    // The town with Zoe's tutorial tapped through and the view panned right to the stage.
+    // The town with Zoe's tutorial done and the view panned right to the stage.
     static Harness Stage(string dataDir = null)
     {
-        var h = new Harness("Game", dataDir);
-        h.Run("wait 3", "tap 0 0", "tap 0 0", "tap 0 0", "tap 0 0", "wait 3", "drag 3 -4.5 -5 -4.5", "wait 0.5");
+        var h = Harness.Town(dataDir);
+        h.Run("wait 3", "drag 3 -4.5 -5 -4.5", "wait 0.5");
         return h;
     }
 

@@ -4,13 +4,8 @@ using Xunit;
 
 public class TownGeneratorsTests
 {
-    // The town with its tutorial done (input stays off until then), loaded, and the view panned to its far left.
-    static Harness Town()
-    {
-        var h = new Harness();
-        Utility.StorageHelper.SetBool(Scenes.TutorialKey, true);
-        return h.Run("load Game", "wait 3", "drag -6 -4.5 6 -4.5");
-    }
+    // The town with its tutorial done, started, and the view panned to its far left.
+    static Harness Town() => Harness.Town().Run("wait 3", "drag -6 -4.5 6 -4.5");
 
     static string State(Harness h, string name) => h.Find(name).GetComponent<Animator>().CurrentStateName;
     static Generated[] Made() => Object.FindObjectsOfType<Generated>();
@@ -92,7 +87,7 @@ public class TownGeneratorsTests
     [Fact]
     public void TheBirdWaitsTakesOffFliesLandsWaitsAndStartsOver()
     {
-        using var h = new Harness("Game");
+        using var h = Harness.Town();
         Transform bird = h.Find("Bird").transform, start = h.Find("BirdStart").transform, end = h.Find("BirdEnd").transform;
         h.Run("wait 0.9");
         Assert.Equal(start.position, bird.position);

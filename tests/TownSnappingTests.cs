@@ -13,12 +13,12 @@ public class TownSnappingTests
     [Fact]
     public void TheCupSnapsIntoTheNearerHandInMiasBandAndPickingItUpLetsGo()
     {
-        using var h = new Harness("Game");
+        using var h = Harness.Town();
         h.Run("wait 3", "drag -6.4 -3.6 -3.3 -3.2 2");   // 0.5 from the right hand, 0.9 from the left: both in range
         Assert.Equal("Right Hand", Parent(h, "Cup"));
         Near(At(h, "Right Hand"), At(h, "Cup"));
         Assert.Equal("Hold Object Right", State(h, "Mia"));
-        int band = h.Find("CharacterList").GetComponent<CharacterList>().charDataList.Single(d => d.character.name == "Mia").bandwidth.startIndex;
+        int band = h.Find("CharacterList").GetComponent<CharacterList>().charDataList.Single(d => d.character.GetName() == "Mia").bandwidth.startIndex;
         Assert.Equal(band + 50 + 1, Art(h, "Cup").sortingOrder);    // the character's band offset plus the cup's own snapped order
         Assert.Equal("Characters", Art(h, "Cup").sortingLayerName);
 
@@ -32,7 +32,7 @@ public class TownSnappingTests
     [Fact]
     public void TheHatSnapsOntoTheHeadFiresTheWearTriggerAndMovesWithMia()
     {
-        using var h = new Harness("Game");
+        using var h = Harness.Town();
         h.Run("wait 3", "drag -6.4 -2.4 -3.5 -1.9 1");
         Assert.Equal("Hat Point", Parent(h, "Hat"));
         Assert.Equal("OnWearHat", State(h, "Mia"));
@@ -46,7 +46,7 @@ public class TownSnappingTests
     [Fact]
     public void TheBookSnapsBackToItsShelfUnlessDroppedAtTheOtherShelfPoint()
     {
-        using var h = new Harness("Game");
+        using var h = Harness.Town();
         h.Run("wait 3");
         Assert.Equal("ShelfLeft", Parent(h, "Book"));       // the point's saved list, snapped when loading ends
         h.Run("drag -5 2.45 -2.8 -3.2 2", "wait 1");        // near a hand, another channel: no fall, back home
@@ -63,7 +63,7 @@ public class TownSnappingTests
     [Fact]
     public void ItemsFallWhenNoFreePointOfTheirChannelIsInRange()
     {
-        using var h = new Harness("Game");
+        using var h = Harness.Town();
         h.Run("wait 3", "drag -6.4 -2.4 -3 2.6 2", "wait 2");   // the hat at the free book point
         Assert.Null(Parent(h, "Hat"));
         Assert.Equal(-1.75f, At(h, "Hat").y, 2);                // fell to the floor's top edge
@@ -77,7 +77,7 @@ public class TownSnappingTests
     [Fact]
     public void TheTrayTakesSeveralAndItsPickupStopsTheirLerp()
     {
-        using var h = new Harness("Game");
+        using var h = Harness.Town();
         h.Run("wait 3", "drag 5 0.3 3.3 0.7 1", "wait 1", "drag -6.4 -3.6 2.6 1 2");
         Assert.Equal("TraySpot", Parent(h, "Mug"));
         Assert.Equal("TraySpot", Parent(h, "Cup"));
@@ -92,7 +92,7 @@ public class TownSnappingTests
     [Fact]
     public void TheQuestShowsEachTaskInTurnAndCompletesAfterTheLast()
     {
-        using var h = new Harness("Game");
+        using var h = Harness.Town();
         h.Run("wait 3");
         Assert.Equal("Tap the doorbell", State(h, "QuestBoard"));
         h.Run("tap -1 1.5");
@@ -110,7 +110,7 @@ public class TownSnappingTests
     [Fact]
     public void ASnapTaskDoneOutOfTurnCountsAndTheTapThenCompletesTheQuest()
     {
-        using var h = new Harness("Game");
+        using var h = Harness.Town();
         h.Run("wait 3", "drag -1 -4.4 1.2 -2 1", "wait 1");
         Assert.Equal("Tap the doorbell", State(h, "QuestBoard"));    // the instructions stay on the current task
         Assert.DoesNotContain("Quest Completed", h.Log.ToString());

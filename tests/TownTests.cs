@@ -8,7 +8,7 @@ public class TownTests
     [Fact]
     public void TownStartsHidesTheLoadingScreenThroughItsEndEventAndEnablesInput()
     {
-        using var h = new Harness("Game");
+        using var h = Harness.Town().Run("wait 0.1");    // a few frames: the town is rebuilt from its saved game first
         Assert.Equal("End", h.Find("LoadingScreen").GetComponent<Animator>().CurrentStateName);
         Assert.False(h.Find("Canvas").GetComponent<Canvas>().enabled);
         h.Run("wait 3");
@@ -21,7 +21,7 @@ public class TownTests
     [Fact]
     public void DroppedItemsFallAndLandOnTheTableOrTheFloorSortedByTheirBottomEdge()
     {
-        using var h = new Harness("Game");
+        using var h = Harness.Town();
         h.Run("wait 3", "drag -5 -3 4 2", "wait 2", "drag -2 -3.5 -6 3", "wait 2");
 
         var box = At(h, "Box");
@@ -39,7 +39,7 @@ public class TownTests
     [Fact]
     public void AQuickTapLeavesAnItemButAStillHeldPressPicksItUp()
     {
-        using var h = new Harness("Game");
+        using var h = Harness.Town();
         h.Run("wait 3", "tap 0 -3", "wait 1");
         Assert.Equal((0f, -3f), (At(h, "Vase").x, At(h, "Vase").y));
         Assert.Equal("Idle", h.Find("Vase").GetComponent<Animator>().CurrentStateName);
@@ -52,7 +52,7 @@ public class TownTests
     [Fact]
     public void EdgeScrollingAndPanningStopAtTheBackgroundsEdges()
     {
-        using var h = new Harness("Game");
+        using var h = Harness.Town();
         h.Run("wait 3", "drag 0 -3 16 -3 1.5", "wait 2");
         Assert.Equal(16f - 8.889f, Camera.main.transform.position.x, 2);   // view's right edge on the background's
         Assert.Equal(15.7f, At(h, "Vase").x, 3);                            // dropped past it: clamped inside

@@ -44,7 +44,8 @@ public static partial class Scenes
         flower.AddComponent<SnapEventDispatcher>().Set("targetType", SnapEventDispatcher.TargetType.Snappable).Set("targetSnappable", flowerSnappable);
         var snapTask = QuestTaskOn<SnapQuestTask>(flower, board, "SnapHint").Set("canCompleteAnytime", true);
 
-        QuestTaskOn<Quest>(board.gameObject, board, null, "Done")
+        // The quest sits on the flower: the town rebuilds its items from the saved game, and the quest's references go with it.
+        QuestTaskOn<Quest>(flower, board, null, "Done")
             .Set("tasks", new List<QuestTask> { tapTask, snapTask }).Set("shouldStartOnLoad", true);
     }
 

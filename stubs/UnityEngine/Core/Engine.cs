@@ -291,6 +291,14 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
+        static void DisableTree(GameObject go)
+        {
+            var tree = new List<GameObject>();
+            Subtree(go, tree);
+            foreach (GameObject g in tree)
+                foreach (Component c in g.components.ToArray()) Disable(c);
+        }
+
         static void Subtree(GameObject go, List<GameObject> into)
         {
             into.Add(go);
@@ -312,8 +320,10 @@ namespace UnityEngine
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
                 return;
             }
-            foreach (GameObject go in objects.ToArray())
-                if (!go.destroyed && go.transform.parentT == null && !go.persistent) DestroyNow(go);
+            var unloaded = objects.FindAll(go => !go.destroyed && go.transform.parentT == null && !go.persistent);
+            // As Unity unloads a scene: every object is disabled (OnDisable) before any is destroyed (OnDestroy).
+            foreach (GameObject go in unloaded) DisableTree(go);
+            foreach (GameObject go in unloaded) DestroyNow(go);
             activeScene = name;
             Time.levelLoadTime = Time.now;
             RunDeferred(build);
@@ -392,8 +402,9 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (GameObject go in objects.ToArray())
-                if (!go.destroyed && go.transform.parentT == null) Safe(() => DestroyNow(go));
+            var roots = objects.FindAll(go => !go.destroyed && go.transform.parentT == null);
+            foreach (GameObject go in roots) Safe(() => DisableTree(go));
+            foreach (GameObject go in roots) Safe(() => DestroyNow(go));
             objects.Clear();
             pendingDestroy.Clear();
             coroutines.Clear();
