@@ -181,7 +181,8 @@ public class Session
     {
         var go = t.gameObject;
         if (!go.activeSelf) return;
-        if (only == null || go.name == only)
+        bool match = only != null && (go.name == only || go.name == only + "(Clone)");   // a copy too, as FindObject
+        if (only == null || match)
         {
             var sb = new StringBuilder();
             sb.Append(new string(' ', depth * 2)).Append(go.name)
@@ -191,7 +192,7 @@ public class Session
         }
         for (int i = 0; i < t.childCount; i++)
         {
-            ShowTree(t.GetChild(i), only == null ? depth + 1 : 0, only == null || go.name != only ? only : null);
+            ShowTree(t.GetChild(i), only == null ? depth + 1 : 0, match ? null : only);
         }
     }
 

@@ -63,7 +63,7 @@ public class TownCharactersTests
     public void ADroppedCharacterTakesAFreeMicBeforeAPointAndAPointBeforeAnotherCharacter()
     {
         using var h = Stage();
-        // 1.1 units from the mic (inside its 1.2 once both sides are squared), 0.7 from the throne, Otto in reach.
+        // Lands 1.16 from the mic (inside 1.2 only with both sides squared), 0.7 from the throne, Otto in reach.
         var log = Logged(h, "drag 12.4 2.4 11.5 3.6 1", "wait 1");
         Near(At(h, "MicSpot"), At(h, "Ruby"));
         Assert.Equal("Introduction", State(h, "Ruby"));
@@ -96,7 +96,7 @@ public class TownCharactersTests
         Assert.Contains("Nearest Interaction Point: Santa Throne", log);
         Assert.Contains("Otto + Ruby => Otto:Bow", log);
 
-        log = Logged(h, "drag 12.3 3.6 10 -3.3 1", "wait 1");        // by Leo, who has no row with Ruby
+        log = Logged(h, "drag 12.3 4.2 10 -2.7 1", "wait 1");        // by her head (Otto's is lower) to Leo: no row for them
         Assert.Contains("Ruby + Leo => Ruby:????", log);
         Assert.Contains("Leo + Ruby => Leo:????", log);
     }

@@ -4,7 +4,7 @@ using UnityEngine;
 // The town's stage (a raised floor, x 9.5..16, bottom edges y 1..2.6; pan the view right to reach it): Ruby and Otto,
 // a mic (MicList; characters within 1.2 units of it), a music stand and a Santa throne (InteractionPoints within 1.2),
 // and the pair's rows in the CharacterInteractions asset (Ruby + Otto: Ruby waves; Otto + Ruby: Otto bows).
-// Character centres on the stage are 5.8 units or more above Leo and Mia on the ground, out of their reach.
+// Character centres on the stage are 5.8 units or more above Leo where he stands, beyond a character's 5-unit reach.
 public static partial class Scenes
 {
     static partial void TownCharacters(Town town)
