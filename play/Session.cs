@@ -163,8 +163,7 @@ public class Session
     {
         var button = FindObject(name)?.GetComponent<Button>();
         if (button == null) throw new ArgumentException("no active button '" + name + "'");
-        if (!button.interactable) { output.WriteLine("[host] '" + name + "' is not interactable"); return; }
-        button.onClick.Invoke();
+        if (!button.Press()) { output.WriteLine("[host] '" + name + "' is not interactable"); return; }
         Host.Frame();
     }
 

@@ -71,7 +71,6 @@ public class JanetQuestGameManager : GameManager
             //end scene
             StopCoroutine("Start");
             _currentLevelProgression = _levelCompletionTime;
-            // Stops this Update too, so the ending is requested once and not again every frame.
             _isGameOver = true;
             SceneLoader.LoadScene("janet_scene_5");
         }

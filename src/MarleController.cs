@@ -82,7 +82,6 @@ public class MarleController : JanetController
             // Detaching while jumping means a parent's motion no longer carries the character.
             transform.SetParent(null);
         }
-        // After the jump checks above: the base step consumes _isJump.
         base.FixedUpdate();
 
         if (GameInputController.Left && !_isDead)

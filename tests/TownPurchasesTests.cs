@@ -109,12 +109,19 @@ public class TownPurchasesTests : IDisposable
             Assert.NotNull(h.Find("BuyAllSections"));
             Assert.Contains("(remove_ads)=: True", h.Log.ToString());
         }
-        using (var h = Town("GardenUnlocked"))
+        string data;
+        using (var h = ToTheSum(Town(), true))
         {
-            Assert.True(Unlocked(h, "Garden", "Planter", "Gnome"));
-            Assert.Contains("LockedSection 'Garden': unlocked (purchased before)", h.Log.ToString());
+            data = h.DataDir;
+            FakeStore.ApproveNextPurchase("town_workshop");
+            h.Run("click Buy", "wait 0.2", "quit");
+        }
+        using (var h = new Harness(null, data).Run("load Game", "wait 3"))
+        {
+            Assert.True(Unlocked(h, "Workshop", "Workbench", "Hammer", "Saw"));
+            Assert.Contains("LockedSection 'Workshop': unlocked (purchased before)", h.Log.ToString());
             Assert.Null(h.Find("BuyAllSections"));
-            Assert.False(Unlocked(h, "Workshop", "Workbench", "Hammer", "Saw"));
+            Assert.False(Unlocked(h, "Garden", "Planter", "Gnome"));
         }
     }
 }

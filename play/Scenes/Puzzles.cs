@@ -26,10 +26,8 @@ public static partial class Scenes
 
         public static Button Button(string name, Transform parent, Object target, string method)
         {
-            var go = St.Make(name, parent);
-            go.AddComponent<Image>();
-            var button = go.AddComponent<Button>();
-            button.onClick.AddPersistentListener(target, method);
+            var button = St.Button(name, parent, target, method);
+            button.gameObject.AddComponent<Image>();
             return button;
         }
     }

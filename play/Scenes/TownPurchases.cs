@@ -18,13 +18,9 @@ public static partial class Scenes
         var garden = SectionProduct("Garden", "town_garden");
         var removeAds = RemoveAdsProduct();
 
-        var analytics = new GameObject("Analytics");
-        var flurryKeys = new PlatformKeys { name = "FlurryKeys" }.Set("serviceName", "Flurry")
-            .Set("iOSKey", "TOWN-FLURRY-IOS").Set("androidKey", "TOWN-FLURRY-ANDROID")
-            .Set("testIOSKey", "TOWN-FLURRY-IOS-TEST").Set("testAndroidKey", "TOWN-FLURRY-ANDROID-TEST");
-        analytics.AddComponent<Analytics>().Set("flurryKeys", flurryKeys).Set("googleAnalytics", analytics.AddComponent<GoogleAnalyticsV4>());
+        var analytics = AnalyticsObject();
         var purchaser = new GameObject("Purchaser").AddComponent<Purchaser>()
-            .Set("products", new List<IAPProduct> { workshop, garden, removeAds }).Set("analytics", analytics.GetComponent<Analytics>());
+            .Set("products", new List<IAPProduct> { workshop, garden, removeAds }).Set("analytics", analytics);
 
         // IAPFlow and its overlays on the town's canvas, one shown at a time; buttons are named as the player sees them.
         var flow = new GameObject("IAPFlow").AddComponent<IAPFlow>();

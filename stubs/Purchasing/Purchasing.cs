@@ -21,7 +21,7 @@ using Object = UnityEngine.Object;
 // OnInitializeFailed(NoProductsAvailable) when no product is in the catalogue.
 // controller.products.WithID(id).metadata.localizedPriceString / localizedPrice / isoCurrencyCode;
 // controller.InitiatePurchase(id): on the next frame ProcessPurchase(args) (approved) or
-// OnPurchaseFailed(product, reason). Pending results are finished by ConfirmPendingPurchase.
+// OnPurchaseFailed(product, reason).
 // ---------------------------------------------------------------------------------------------
 
 namespace UnityEngine.Purchasing
@@ -38,8 +38,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(string productId);
-        void InitiatePurchase(Product product);
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IExtensionProvider { }
@@ -54,7 +52,7 @@ namespace UnityEngine.Purchasing
         UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
     }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
     public enum ProductType { Consumable, NonConsumable, Subscription }
 
@@ -67,7 +65,6 @@ namespace UnityEngine.Purchasing
         }
 
         public string id { get; }
-        public string storeSpecificId => id;
         public ProductType type { get; }
     }
 
@@ -76,8 +73,6 @@ namespace UnityEngine.Purchasing
         public string localizedPriceString { get; internal set; } = "";
         public decimal localizedPrice { get; internal set; }
         public string isoCurrencyCode { get; internal set; } = "";
-        public string localizedTitle { get; internal set; } = "";
-        public string localizedDescription { get; internal set; } = "";
     }
 
     public partial class Product
@@ -87,9 +82,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; } = new ProductMetadata();
         public bool availableToPurchase { get; internal set; }
-        public bool hasReceipt => receipt != null;
-        public string receipt { get; internal set; }
-        public string transactionID { get; internal set; }
     }
 
     public partial class ProductCollection
@@ -97,8 +89,6 @@ namespace UnityEngine.Purchasing
         private readonly List<Product> list;
 
         internal ProductCollection(IEnumerable<Product> products) => list = products.ToList();
-
-        public Product[] all => list.ToArray();
 
         /// <summary>The product with that id, or null.</summary>
         public Product WithID(string id) => list.FirstOrDefault(p => p.definition.id == id);
@@ -128,8 +118,6 @@ namespace UnityEngine.Purchasing
 
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) =>
             new ConfigurationBuilder();
-
-        public HashSet<ProductDefinition> products => new HashSet<ProductDefinition>(definitions);
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
@@ -168,7 +156,6 @@ namespace UnityEngine.Purchasing
         public static string CurrencyCode = "USD";
 
         private static readonly List<string> approvals = new List<string>();
-        private static int transactions;
 
         /// <summary>FOR TESTS ONLY: the next purchase of <paramref name="productId"/> is approved (once).</summary>
         public static void ApproveNextPurchase(string productId)
@@ -196,7 +183,6 @@ namespace UnityEngine.Purchasing
                 product.metadata.localizedPriceString = price;
                 product.metadata.localizedPrice = ParsePrice(price);
                 product.metadata.isoCurrencyCode = CurrencyCode;
-                product.metadata.localizedTitle = definition.id;
             }
             return product;
         }
@@ -235,7 +221,7 @@ namespace UnityEngine.Purchasing
                 InitiatePurchase(product);
             }
 
-            public void InitiatePurchase(Product product)
+            private void InitiatePurchase(Product product)
             {
                 string id = product.definition.id;
                 if (inFlight != null)
@@ -265,17 +251,9 @@ namespace UnityEngine.Purchasing
                     listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                     return;
                 }
-                transactions++;
-                product.transactionID = "test-" + transactions;
-                product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\"}";
+                inFlight = null;
                 Debug.Log("[billing] purchase " + id + " approved (test approval)");
-                if (listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Complete)
-                    inFlight = null;
-            }
-
-            public void ConfirmPendingPurchase(Product product)
-            {
-                if (inFlight != null && product != null && inFlight.definition.id == product.definition.id) inFlight = null;
+                listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
         }
 

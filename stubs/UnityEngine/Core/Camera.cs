@@ -48,12 +48,6 @@ namespace UnityEngine
 
         public Vector3 ViewportToWorldPoint(Vector3 p) => ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z));
 
-        public Vector3 WorldToViewportPoint(Vector3 p)
-        {
-            Vector3 s = WorldToScreenPoint(p);
-            return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-        }
-
         // From the camera plane at that screen point, straight along the view (+z).
         public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), transform.forward);
     }

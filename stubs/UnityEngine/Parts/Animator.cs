@@ -124,7 +124,6 @@ namespace UnityEngine
 
         public bool IsName(string name) => m_Name != null && Animator.StripLayer(name) == m_Name;
         public float length => m_Length;
-        public float normalizedTime => m_Length > 0f ? m_Time / m_Length : 0f;
     }
 
     public partial class Animator : Behaviour
@@ -273,13 +272,6 @@ namespace UnityEngine
 
         public AnimationClip clip { get => m_Clip; set => m_Clip = value; }
         public bool isPlaying => playing != null;
-        public bool IsPlaying(string name) => playing != null && playing.name == name;
-
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            m_Clips ??= new List<AnimationClip>();
-            m_Clips.Add(clip.name == newName ? clip : new AnimationClip(newName, clip.length));
-        }
 
         public bool Play() => m_Clip != null && StartClip(m_Clip);
 

@@ -59,10 +59,5 @@ namespace UnityEngine
     public sealed partial class DisallowMultipleComponent : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed partial class CreateAssetMenuAttribute : Attribute
-    {
-        public string menuName { get; set; }
-        public string fileName { get; set; }
-        public int order { get; set; }
-    }
+    public sealed partial class CreateAssetMenuAttribute : Attribute { }
 }

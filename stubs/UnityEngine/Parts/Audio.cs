@@ -40,8 +40,6 @@ namespace UnityEngine
         [SerializeField] AudioClip m_Clip;
         [SerializeField] bool m_Loop;
         [SerializeField] bool m_Mute;
-        [SerializeField] float m_Volume = 1f;
-        [SerializeField] AudioMixerGroup m_Output;
         [SerializeField] bool m_PlayOnAwake = true;
 
         bool playing;
@@ -51,8 +49,6 @@ namespace UnityEngine
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
         public bool mute { get => m_Mute; set => m_Mute = value; }
-        public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
-        public AudioMixerGroup outputAudioMixerGroup { get => m_Output; set => m_Output = value; }
 
         public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
 

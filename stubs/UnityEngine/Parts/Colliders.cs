@@ -35,8 +35,6 @@ namespace UnityEngine
 
         /// <summary>Local box of the collider's own shape, or null to use the renderer's.</summary>
         internal virtual Bounds? LocalShape() => null;
-
-        public bool OverlapPoint(Vector2 point) => Physics2D.Contains(bounds, point);
     }
 
     public partial class BoxCollider2D : Collider2D
@@ -83,15 +81,8 @@ namespace UnityEngine
             set { m_BodyType = value; if (value == RigidbodyType2D.Static) m_Velocity = Vector2.zero; }
         }
 
-        public bool isKinematic
-        {
-            get => m_BodyType == RigidbodyType2D.Kinematic;
-            set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic;
-        }
-
         public Vector2 velocity { get => m_Velocity; set => m_Velocity = m_BodyType == RigidbodyType2D.Static ? Vector2.zero : value; }
         public float gravityScale { get => m_GravityScale; set => m_GravityScale = value; }
-        public float mass { get => m_Mass; set => m_Mass = value > 0f ? value : 1f; }
         public bool simulated { get => m_Simulated; set => m_Simulated = value; }
         public Vector2 position => transform.position;
 

@@ -39,10 +39,6 @@ namespace UnityEngine.Events
                 new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
-        public int GetPersistentEventCount() => m_PersistentCalls?.Count ?? 0;
-        public Object GetPersistentTarget(int index) => m_PersistentCalls[index].target;
-        public string GetPersistentMethodName(int index) => m_PersistentCalls[index].methodName;
-
         public void AddListener(UnityAction call) => (m_Listeners ??= new List<UnityAction>()).Add(call);
         public void RemoveListener(UnityAction call) => m_Listeners?.Remove(call);
         public void RemoveAllListeners() => m_Listeners?.Clear();

@@ -36,7 +36,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
@@ -49,8 +48,6 @@ namespace UnityEngine
             ignored[layer1, layer2] = ignore;
             ignored[layer2, layer1] = ignore;
         }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignored[layer1, layer2];
 
         /// <summary>Forgets contacts, layer rules and gravity (Host.Reset).</summary>
         internal static void ResetState()
@@ -105,12 +102,6 @@ namespace UnityEngine
             int n = Math.Min(hits.Count, results.Length);
             for (int i = 0; i < n; i++) results[i] = hits[i];
             return n;
-        }
-
-        public static RaycastHit2D GetRayIntersection(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            var hits = RayIntersections(ray, distance, layerMask);
-            return hits.Count > 0 ? hits[0] : default;
         }
 
         static List<RaycastHit2D> RayIntersections(Ray ray, float distance, int layerMask)

@@ -42,13 +42,9 @@ namespace UnityEngine
     {
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_FlipX;
-        [SerializeField] bool m_FlipY;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Color color { get => m_Color; set => m_Color = value; }
-        public bool flipX { get => m_FlipX; set => m_FlipX = value; }
-        public bool flipY { get => m_FlipY; set => m_FlipY = value; }
 
         internal override Bounds? LocalBounds() => m_Sprite != null ? m_Sprite.bounds : (Bounds?)null;
     }
@@ -196,6 +192,5 @@ namespace UnityEngine
     {
         public static Color color { get; set; } = Color.white;
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 }

@@ -77,8 +77,6 @@ namespace UnityEngine.UI
         [SerializeField] float m_MaxValue = 1f;
         [SerializeField] float m_Value;
 
-        public float minValue { get => m_MinValue; set => m_MinValue = value; }
-        public float maxValue { get => m_MaxValue; set => m_MaxValue = value; }
         public float value { get => m_Value; set => m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); }
     }
 
