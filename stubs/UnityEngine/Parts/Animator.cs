@@ -266,7 +266,6 @@ namespace UnityEngine
     public partial class Animation : Behaviour
     {
         [SerializeField] AnimationClip m_Clip;
-        [SerializeField] List<AnimationClip> m_Clips = new();
         AnimationClip playing;
         float time;
 
@@ -277,7 +276,7 @@ namespace UnityEngine
 
         public bool Play(string animation)
         {
-            AnimationClip found = m_Clip != null && m_Clip.name == animation ? m_Clip : m_Clips?.Find(c => c != null && c.name == animation);
+            AnimationClip found = m_Clip != null && m_Clip.name == animation ? m_Clip : null;
             if (found == null)
             {
                 Debug.LogWarning($"The animation state {animation} could not be played because it couldn't be found!");

@@ -107,7 +107,6 @@ namespace UnityEngine.Audio
     public partial class AudioMixer : Object
     {
         readonly List<AudioMixerSnapshot> snapshots = new();
-        readonly List<AudioMixerGroup> groups = new();
 
         public AudioMixer(string name, params string[] snapshotNames)
         {
@@ -121,15 +120,7 @@ namespace UnityEngine.Audio
 
         public AudioMixerSnapshot FindSnapshot(string name) => snapshots.Find(s => s.name == name);
 
-        public AudioMixerGroup AddGroup(string name)
-        {
-            var g = new AudioMixerGroup(this, name);
-            groups.Add(g);
-            return g;
-        }
-
-        public AudioMixerGroup[] FindMatchingGroups(string subPath) =>
-            groups.FindAll(g => string.IsNullOrEmpty(subPath) || g.name.Contains(subPath)).ToArray();
+        public AudioMixerGroup AddGroup(string name) => new AudioMixerGroup(this, name);
     }
 
     public partial class AudioMixerSnapshot : Object
