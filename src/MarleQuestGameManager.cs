@@ -21,11 +21,13 @@ public class MarleQuestGameManager : GameManager
     private void OnEnable()
     {
         PlayerController.OnEnemy += OnEnemyHit;
+        MarleGameUIController.OnPlayPauseToggle += OnPlayPause;
     }
 
     private void OnDisable()
     {
         PlayerController.OnEnemy -= OnEnemyHit;
+        MarleGameUIController.OnPlayPauseToggle -= OnPlayPause;
     }
 
     public int insectCounter;
@@ -76,6 +78,11 @@ public class MarleQuestGameManager : GameManager
             _currentLevelProgression += Time.deltaTime;
         }
 
+    }
+
+    private void OnPlayPause(bool isPause)
+    {
+        Time.timeScale = isPause ? 0.000001f : 1f;
     }
 
     private void OnEnemyHit(GameObject enemy)

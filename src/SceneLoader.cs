@@ -43,8 +43,8 @@ public class SceneLoader : MonoBehaviour
         SceneManager.sceneLoaded += OnSceneLoadComplete;;
         _instance._loaderParent.SetActive(true);
         _instance._loaderCube.SetActive(true);
-        // Fixed two-second loader display before the load begins.
-        yield return new WaitForSeconds(2.0f);
+        // Fixed two-second loader display before the load begins, in real time so a paused scene loads too.
+        yield return new WaitForSecondsRealtime(2.0f);
         SceneManager.LoadSceneAsync(sceneName);
     }
 

@@ -75,6 +75,26 @@ public class RunnersTests
         Assert.Equal(floor, FloorX(h));
     }
 
+    // Pause holds the moving platform and the level still; Resume hides the pause panel and moves them again,
+    // and Replay on the pause panel loads the runner again.
+    [Fact]
+    public void MerlePausesResumesAndReplaysFromThePausePanel()
+    {
+        using var h = new Harness("merle_scene_4");
+        var platform = h.Find("Platform").transform;
+        h.Run("wait 2", "click Pause");
+        float x = platform.position.x, floor = FloorX(h);
+        h.Run("key RightArrow 5");
+        Assert.Equal(x, platform.position.x, 2);
+        Assert.Equal(floor, FloorX(h), 2);
+        h.Run("click Resume", "wait 1");
+        Assert.Null(h.Find("PausePanel"));
+        Assert.NotEqual(x, platform.position.x, 2);
+        h.Run("click Pause", "click Replay", "wait 2.2");
+        Assert.Equal(2, h.Log.ToString().Split("'merle_scene_4' loaded").Length - 1);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
     [Fact]
     public void UgaChangesLaneOnTapCollectsBoltsAndCompletes()
     {

@@ -65,24 +65,16 @@ public static partial class Scenes
         {
             var canvas = St.Canvas();
             var ui = canvas.gameObject.AddComponent<T>();
-            var overlay = St.Make("Overlay", canvas, active: false);
-            var pause = St.Make("PausePanel", canvas, active: false);
-            var over = St.Make("GameOverPanel", canvas, active: false);
+            St.RunnerPanels(canvas, ui);
             var done = St.Make("CompletePanel", canvas, active: false);
             done.AddComponent<Animation>().clip = new AnimationClip("ObjectivePanelCloseAnimation", 0.5f);
-            St.Button("Resume", pause.transform, ui, "PlayPauseToggle", false);
-            foreach (var panel in new[] { pause, over })
-            {
-                St.Button("Replay", panel.transform, ui, "ReplayClick");
-                St.Button("Back", panel.transform, ui, "BackClick");
-            }
             St.Button("Next", done.transform, ui, "LoadNextScene");
             St.Button("Skip", canvas, ui, "SkipClick");
             St.Button("Jump", canvas, ui, "OnJumpBttnClick");
             var text = St.Make("Counter", canvas).AddComponent<Text>();
             text.text = "0";
             ui.Set("_progressSlider", St.Make("Progress", canvas).AddComponent<Slider>()).Set(counterField, text)
-                .Set("_overlayGo", overlay).Set("_pauseGo", pause).Set("_gameoverGo", over).Set("_gameCompleteGo", done)
+                .Set("_gameCompleteGo", done)
                 .Set("_pauseBtn", St.Button("Pause", canvas, ui, "PlayPauseToggle", true)).Set("_NextSceneName", next);
             SceneLoaderObject();
             return ui;

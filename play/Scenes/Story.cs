@@ -73,6 +73,22 @@ public static partial class Scenes
             return canvas.transform;
         }
 
+        // A runner's Overlay, hidden on Resume, with its pause panel (Resume) and game-over panel, each with
+        // Replay and Back; sets the UI controller's _overlayGo, _pauseGo and _gameoverGo.
+        public static void RunnerPanels(Transform canvas, MonoBehaviour ui)
+        {
+            var overlay = Make("Overlay", canvas, active: false);
+            var pause = Make("PausePanel", overlay.transform, active: false);
+            var over = Make("GameOverPanel", overlay.transform, active: false);
+            Button("Resume", pause.transform, ui, "PlayPauseToggle", false);
+            foreach (var panel in new[] { pause, over })
+            {
+                Button("Replay", panel.transform, ui, "ReplayClick");
+                Button("Back", panel.transform, ui, "BackClick");
+            }
+            ui.Set("_overlayGo", overlay).Set("_pauseGo", pause).Set("_gameoverGo", over);
+        }
+
         // A panel with a typed line and its Next button (SimpleDialogUIController, shown at start).
         public static SimpleDialogUIController SimpleDialog(Transform canvas, string line, string scene, bool buttonAfterText)
         {
@@ -168,18 +184,10 @@ public static partial class Scenes
 
         var canvas = St.Canvas();
         var ui = canvas.gameObject.AddComponent<JanetGameUIController>();
-        var overlay = St.Make("Overlay", canvas, active: false);
-        var pause = St.Make("PausePanel", overlay.transform, active: false);
-        var over = St.Make("GameOverPanel", overlay.transform, active: false);
-        St.Button("Resume", pause.transform, ui, "PlayPauseToggle", false);
-        foreach (var panel in new[] { pause, over })
-        {
-            St.Button("Replay", panel.transform, ui, "ReplayClick");
-            St.Button("Back", panel.transform, ui, "BackClick");
-        }
+        St.RunnerPanels(canvas, ui);
         St.Button("Skip", canvas, ui, "SkipClick");
-        ui.Set("_progressSlider", St.Make("Progress", canvas).AddComponent<Slider>()).Set("_overlayGo", overlay)
-            .Set("_pauseGo", pause).Set("_gameoverGo", over).Set("_pauseBtn", St.Button("Pause", canvas, ui, "PlayPauseToggle", true));
+        ui.Set("_progressSlider", St.Make("Progress", canvas).AddComponent<Slider>())
+            .Set("_pauseBtn", St.Button("Pause", canvas, ui, "PlayPauseToggle", true));
         SceneLoaderObject();
     }
 

@@ -13,6 +13,13 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
+    // Counts unscaled (real) time, so it runs out while the time scale pauses the game.
+    public sealed partial class WaitForSecondsRealtime : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSecondsRealtime(float time) { seconds = time; }
+    }
+
     public sealed partial class WaitForEndOfFrame : YieldInstruction { }
 
     public sealed partial class WaitForFixedUpdate : YieldInstruction { }
@@ -72,6 +79,7 @@ namespace UnityEngine
                 co.waitFrame = Time.frameCount;
                 co.waitTick = tick;
                 if (y is WaitForSeconds w) co.waitUntil = Time.now + w.seconds;
+                else if (y is WaitForSecondsRealtime r) co.waitUntil = Time.realNow + r.seconds;
                 else if (y is IEnumerator inner)
                 {
                     Coroutine child = StartCoroutine(co.owner, inner, null);
@@ -112,6 +120,7 @@ namespace UnityEngine
                 case WaitForFixedUpdate _: return phase == Phase.Fixed && co.waitTick < tick;
                 case WaitForEndOfFrame _: return phase == Phase.EndOfFrame && co.waitTick < tick;
                 case WaitForSeconds _: return nextUpdate && Time.now >= co.waitUntil;
+                case WaitForSecondsRealtime _: return nextUpdate && Time.realNow >= co.waitUntil;
                 case Coroutine c: return phase == Phase.Update && c.finished;
                 case WWW www: return nextUpdate && www.isDone;
                 case AsyncOperation op: return phase == Phase.Update && op.isDone;
