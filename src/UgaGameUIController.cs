@@ -99,7 +99,7 @@ public class UgaGameUIController : GameInputController
 
     public void BackClick()
     {
-        SceneLoader.LoadScene("merle_scene_3");
+        SceneLoader.LoadScene("Uga_scene_1");
     }
     #endregion
 

@@ -23,10 +23,10 @@ public class PuzzlesTests
     [Fact]
     public void HiddenObjectsDrawFiveDistinctIncludingTheMandatoryOneGreyed()
     {
-        using var h = new Harness("hidden_objects");
+        using var h = new Harness("janet_scene_2");
         for (int round = 0; round < 5; round++)
         {
-            if (round > 0) h.Run("load hidden_objects");
+            if (round > 0) h.Run("load janet_scene_2");
             var names = Listed(h).Select(i => i.sprite.name).ToList();
             Assert.Equal(5, names.Distinct().Count());
             Assert.Contains("object_6", names);
@@ -37,7 +37,7 @@ public class PuzzlesTests
     [Fact]
     public void TappingListedObjectsFindsThemAndAllFoundEnablesNext()
     {
-        using var h = new Harness("hidden_objects");
+        using var h = new Harness("janet_scene_2");
         var listed = Listed(h).Select(i => i.sprite.name).ToList();
         string unlisted = Enumerable.Range(0, 10).Select(i => "object_" + i).First(n => !listed.Contains(n));
 
@@ -56,15 +56,26 @@ public class PuzzlesTests
         foreach (var name in listed.Skip(1)) TapObject(h, name);
         Assert.True(h.Find("NextButton").GetComponent<Button>().interactable);
         Assert.Null(h.Find("HintButton"));
+    }
 
+    // Janet's quest: the dialog's objective loads the hidden objects, and their Next the camera intro.
+    [Fact]
+    public void JanetsDialogLeadsToTheHiddenObjectsAndTheirNextToTheCameraIntro()
+    {
+        using var h = new Harness("janet_scene_1");
+        h.Run("wait 12");
+        for (int i = 0; i < 4; i++) h.Run("click Next", "wait 3");
+        h.Run("click Next", "wait 2.6");
+        Assert.Equal("janet_scene_2", Host.ActiveScene);
+        foreach (var name in Listed(h).Select(i => i.sprite.name).ToList()) TapObject(h, name);
         h.Run("click NextButton", "click ObjectiveNextButton", "wait 3");
-        Assert.Equal("main", Host.ActiveScene);
+        Assert.Equal("janet_scene_3", Host.ActiveScene);
     }
 
     [Fact]
     public void HintRechargesThenMarksAnUnfoundObject()
     {
-        using var h = new Harness("hidden_objects");
+        using var h = new Harness("janet_scene_2");
         var hint = h.Find("HintButton").GetComponent<Button>();
         var listed = Listed(h).Select(i => i.sprite.name).ToList();
         TapObject(h, listed[0]);

@@ -1,13 +1,15 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// The puzzle mini-games: hidden objects, the jigsaw (`puzzle`) and the sliding puzzle.
+// The puzzle mini-games: hidden objects (janet_scene_2), the jigsaw (`puzzle`, and janet_scene_6 after Janet's
+// ending) and the sliding puzzle.
 public static partial class Scenes
 {
     static partial void RegisterPuzzles()
     {
-        Host.RegisterScene("hidden_objects", HiddenObjects);
+        Host.RegisterScene("janet_scene_2", HiddenObjects);
         Host.RegisterScene("puzzle", Jigsaw);
+        Host.RegisterScene("janet_scene_6", Jigsaw);
         Host.RegisterScene("sliding_puzzle", SlidingPuzzle);
     }
 
@@ -32,7 +34,8 @@ public static partial class Scenes
         }
     }
 
-    // HiddenObjectGameManager draws 5 of the 10 objects (id 6 always among them); the UI lists them.
+    // HiddenObjectGameManager draws 5 of the 10 objects (id 6 always among them); the UI lists them. Next
+    // leads on in Janet's quest to the camera intro.
     static void HiddenObjects()
     {
         const string path = "HiddenObjects";
@@ -66,7 +69,7 @@ public static partial class Scenes
         Pz.Button("ObjectiveNextButton", panel.transform, ui, "Complete");
         ui.Set("_tileParent", St.Make("ObjectList", canvas).transform).Set("_objectPrefabPath", path)
             .Set("_nextBtn", Pz.Button("NextButton", canvas, ui, "OnNextClick")).Set("_hintBtn", hintButton)
-            .Set("_hintBtnMask", mask).Set("_ObjectivePanel", panel).Set("_nextSceneName", "main");
+            .Set("_hintBtnMask", mask).Set("_ObjectivePanel", panel).Set("_nextSceneName", "janet_scene_3");
         SceneLoaderObject();
     }
 

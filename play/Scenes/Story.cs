@@ -2,8 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The story scenes: the quests' opening dialogs (janet_scene_1, merle_scene_1, Uga_scene_1), Janet's
-// camera intro (janet_scene_3), her runner (janet_scene_4) and its ending (janet_scene_5). The camera is
+// The story scenes: the quests' opening dialogs (janet_scene_1, merle_scene_1, Uga_scene_1), the camera
+// intros before Janet's and Merle's runners (janet_scene_3, merle_scene_3), Janet's runner (janet_scene_4)
+// and its ending (janet_scene_5). The camera is
 // the default 10 units high, x -8.89 .. 8.89.
 public static partial class Scenes
 {
@@ -11,11 +12,12 @@ public static partial class Scenes
     {
         Host.RegisterScene("janet_scene_1", () => StoryDialog("janet_scene_1", QuestDialogType.JANET_DIALOG, "Janet", "Paolo", "janet_scene_2",
             "Find the lost pieces of the map"));
-        Host.RegisterScene("merle_scene_1", () => StoryDialog("merle_scene_1", QuestDialogType.MERLE_DIALOG, "Merle", "Janet", "merle_scene_2",
+        Host.RegisterScene("merle_scene_1", () => StoryDialog("merle_scene_1", QuestDialogType.MERLE_DIALOG, "Merle", "Janet", "merle_scene_3",
             "Catch the insects in the forest"));
         Host.RegisterScene("Uga_scene_1", () => StoryDialog("Uga_scene_1", QuestDialogType.UGA_DIALOG, "Uga", "Merle", "Uga_scene_2",
             "Collect the bolts for the machine"));
-        Host.RegisterScene("janet_scene_3", JanetIntro);
+        Host.RegisterScene("janet_scene_3", () => JanetIntro("Janet", "janet_scene_4"));
+        Host.RegisterScene("merle_scene_3", () => JanetIntro("Merle", "merle_scene_4"));
         Host.RegisterScene("janet_scene_4", JanetRunner);
         Host.RegisterScene("janet_scene_5", JanetEnding);
         foreach (var who in new[] { "Janet", "Paolo", "Merle", "Uga" })
@@ -132,16 +134,16 @@ public static partial class Scenes
             .Set("fromPos", new Vector3(-12, -2, 0)).Set("toPos", new Vector3(-4, -2, 0)).nextButton = nextLine;
     }
 
-    // The camera pans over the valley, zooms in on Janet, then Next (loading the runner) can be clicked.
-    static void JanetIntro()
+    // The camera pans over the valley, zooms in on the hero, then Next (loading the runner) can be clicked.
+    static void JanetIntro(string hero, string next)
     {
         var cam = St.Camera();
         var mask = cam.AddComponent<MeshFilter>();
         cam.AddComponent<MeshRenderer>();
         SceneLoaderObject();
         St.Sprite("Valley", null, 0, 0, 30, 16);
-        St.Sprite("Janet", null, 0, -2, 1.5f, 3);
-        var dialog = St.SimpleDialog(St.Canvas(), "The river is far away. Run, Janet!", "janet_scene_4", false);
+        St.Sprite(hero, null, 0, -2, 1.5f, 3);
+        var dialog = St.SimpleDialog(St.Canvas(), "The river is far away. Run, " + hero + "!", next, false);
         cam.AddComponent<CameraBobbing>().Set("_meshFilter", mask).Set("_dialogUIController", dialog)
             .Set("_lookPositions", new[] { new Vector2(-6, 2), new Vector2(6, -1), new Vector2(0, -1) });
     }
