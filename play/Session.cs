@@ -106,6 +106,7 @@ public class Session
 
     static Vector2 ToScreen(Vector2 world)
     {
+        if (Camera.main == null) throw new ArgumentException("this scene has no camera to point through");
         return Camera.main.WorldToScreenPoint(world);
     }
 

@@ -40,6 +40,14 @@ public class MenuTests
     }
 
     [Fact]
+    public void TheTownButtonLoadsTheTownWithNoException()
+    {
+        using var h = AtIntro().Run("click Next", "click Next", "click Next", "wait 3", "click Town", "wait 1");
+        Assert.Equal("Game", Host.ActiveScene);
+        Assert.DoesNotContain("Exception", h.Log.ToString());
+    }
+
+    [Fact]
     public void PlayOpensTheQuestPageAndBackReturnsToTheMenu()
     {
         using var h = AtQuests();

@@ -93,6 +93,8 @@ public static partial class Scenes
         var settings = Btn("Settings", page.transform, menu, "OnSettingsClicked");
         Rect(settings, -150, 0, 150, 150);
         Btn("Puzzle", page.transform, ui, "OnPuzzleClick");
+        // Into the town, through the navigator the town's own Exit uses to come back.
+        Btn("Town", page.transform, page.AddComponent<SceneNavigator>().Set("sceneName", "Game"), "LoadNextScene");
         menu.Set("_playBtn", play.transform).Set("_settingsBtn", settings.transform).Set("_titleImage", title);
 
         // The settings modal: sound toggle, privacy link and a confirmed progress reset.
