@@ -77,10 +77,7 @@ public class LockedSection : MonoBehaviour
     {
         foreach (GameObject item in lockedItems)
         {
-            if (item != null)
-            {
-                item.SetActive(active);
-            }
+            item.SetActive(active);
         }
     }
 
@@ -100,18 +97,20 @@ public class LockedSection : MonoBehaviour
     }
 
     /// <summary>
-    /// Every SnapPoint on the items and their children, inactive ones included, since
-    /// FindObjectsOfType does not see them while the section is locked.
+    /// While the section is locked, every SnapPoint on the items and their children, inactive ones
+    /// included, since FindObjectsOfType does not see them then; none once it is unlocked, when
+    /// FindObjectsOfType finds them.
     /// </summary>
     public IEnumerable<SnapPoint> GetSnapPoints()
     {
         List<SnapPoint> snapPoints = new List<SnapPoint>();
+        if (!isLocked)
+        {
+            return snapPoints;
+        }
         foreach (GameObject item in lockedItems)
         {
-            if (item != null)
-            {
-                AddSnapPoints(item.transform, snapPoints);
-            }
+            AddSnapPoints(item.transform, snapPoints);
         }
         return snapPoints;
     }
@@ -134,10 +133,6 @@ public class LockedSection : MonoBehaviour
         data.name = sectionName;
         foreach (GameObject item in lockedItems)
         {
-            if (item == null)
-            {
-                continue;
-            }
             Ref itemRef = item.GetComponent<Ref>();
             itemRef.EnsureID();
             data.itemsRefs.Add(itemRef.GetID());
@@ -146,19 +141,14 @@ public class LockedSection : MonoBehaviour
     }
 
     /// <summary>
-    /// Takes the fabricated objects with the saved ids as this section's items. Ids that are not
-    /// found are left out.
+    /// Takes the fabricated objects with the saved ids as this section's items.
     /// </summary>
     public void DeserializeRefs(LockedSectionData data, Func<string, GameObject> getGameObject)
     {
         lockedItems = new List<GameObject>();
         foreach (string refID in data.itemsRefs)
         {
-            GameObject item = getGameObject(refID);
-            if (item != null)
-            {
-                lockedItems.Add(item);
-            }
+            lockedItems.Add(getGameObject(refID));
         }
     }
 
@@ -196,27 +186,26 @@ public class LockedSection : MonoBehaviour
             return;
         }
 
+        // Taken while still locked: GetSnapPoints hands on none once the section is unlocked.
+        IEnumerable<SnapPoint> snapPoints = GetSnapPoints();
         isLocked = false;
         isInPurchaseFlow = false;
         StopListeningForTaps();
 
         SetItemsActive(true);
-        if (lockObject != null)
-        {
-            lockObject.SetActive(false);
-        }
+        lockObject.SetActive(false);
 
         // The items were hidden since the scene's start, so they are spawned and their SnapPoints
         // initialized again here.
         foreach (GameObject item in lockedItems)
         {
-            Draggable draggable = item != null ? item.GetComponent<Draggable>() : null;
+            Draggable draggable = item.GetComponent<Draggable>();
             if (draggable != null)
             {
                 draggable.Spawned();
             }
         }
-        foreach (SnapPoint snapPoint in GetSnapPoints())
+        foreach (SnapPoint snapPoint in snapPoints)
         {
             snapPoint.Initialize();
         }

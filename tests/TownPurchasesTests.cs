@@ -58,6 +58,9 @@ public class TownPurchasesTests : IDisposable
         Assert.Contains("Answers LogPurchase town_workshop price=2.99 currency=USD success=True", log);
         Assert.Contains("GoogleAnalytics LogItem name=IAP:town_workshop", log);
         Assert.False(Unlocked(h, "Garden", "Planter", "Gnome"));
+        h.Run("pause");                                                     // saves
+        Assert.Contains("Serialized", h.Log.ToString());
+        Assert.DoesNotContain("Error:", h.Log.ToString());
     }
 
     [Fact]
