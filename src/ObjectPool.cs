@@ -38,10 +38,7 @@ public class ObjectPool<T> : MonoBehaviour where T : Component
 
     protected void Retire(T item)
     {
-        if (!available.Contains(item))
-        {
-            available.Add(item);
-        }
+        available.Add(item);
 
         if (OnRetiredEvent != null)
         {

@@ -21,7 +21,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
     [Tooltip("Raised after the store completes a purchase")]
     public UnityEvent OnPurchaseSuccessfulEvent = new UnityEvent();
-    [Tooltip("Raised when a purchase fails or cannot be started")]
+    [Tooltip("Raised when a purchase fails")]
     public UnityEvent OnPurchaseFailedEvent = new UnityEvent();
 
     private IStoreController storeController;
@@ -57,13 +57,6 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
     public void Purchase(IAPProduct product)
     {
-        if (!IsInitialized())
-        {
-            Debug.LogErrorFormat("Purchaser: cannot buy '{0}', the store is not initialized", product.GetKey());
-            OnPurchaseFailedEvent.Invoke();
-            return;
-        }
-
         storeController.InitiatePurchase(product.GetKey());
     }
 
@@ -134,19 +127,9 @@ public class Purchaser : MonoBehaviour, IStoreListener
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
     {
         Product storeProduct = e.purchasedProduct;
-        IAPProduct product = FindProduct(storeProduct.definition.id);
-        if (product == null)
-        {
-            Debug.LogErrorFormat("Purchaser: the store reported a purchase of unknown product '{0}'", storeProduct.definition.id);
-            return PurchaseProcessingResult.Complete;
-        }
+        PurchaseProcessingResult result = FindProduct(storeProduct.definition.id).ProcessPurchase(e);
 
-        PurchaseProcessingResult result = product.ProcessPurchase(e);
-
-        if (analytics)
-        {
-            analytics.LogPurchase(storeProduct.definition.id, storeProduct.metadata.localizedPrice, storeProduct.metadata.isoCurrencyCode);
-        }
+        analytics.LogPurchase(storeProduct.definition.id, storeProduct.metadata.localizedPrice, storeProduct.metadata.isoCurrencyCode);
 
         OnPurchaseSuccessfulEvent.Invoke();
         return result;
@@ -154,15 +137,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
     public void OnPurchaseFailed(Product item, PurchaseFailureReason reason)
     {
-        IAPProduct product = FindProduct(item.definition.id);
-        if (product != null)
-        {
-            product.OnPurchaseFailed(item, reason);
-        }
-        else
-        {
-            Debug.LogErrorFormat("Purchaser: purchase of unknown product '{0}' failed: {1}", item.definition.id, reason);
-        }
+        FindProduct(item.definition.id).OnPurchaseFailed(item, reason);
 
         OnPurchaseFailedEvent.Invoke();
     }

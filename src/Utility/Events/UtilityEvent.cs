@@ -41,8 +41,7 @@ namespace Utility.Events
                 return;
             }
 
-            // A copy, since a handler may remove itself (or add another) while being called.
-            foreach (TDelegate listener in listeners[target].ToArray())
+            foreach (TDelegate listener in listeners[target])
             {
                 invoker(listener);
             }
