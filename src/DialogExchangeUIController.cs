@@ -39,7 +39,7 @@ public class DialogExchangeUIController : MonoBehaviour
 
     private void OnDialog(DialogStruct dialogStruct)
     {
-        // avatarSprite is loaded by the speaker name from Resources/UI/Images and shown in the holder.
+        // avatarSprite is loaded by the speaker name from Resources/UI/Images.
         Sprite avatarSprite = Resources.Load<Sprite>(string.Format("UI/Images/{0}", dialogStruct.Speaker));
         _avatarIconHolder.sprite = avatarSprite;
 
