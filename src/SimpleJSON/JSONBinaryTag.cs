@@ -6,7 +6,6 @@ namespace SimpleJSON
     public enum JSONBinaryTag
     {
         Array = 1,
-        Class = 2,
-        Value = 3
+        Class = 2
     }
 }

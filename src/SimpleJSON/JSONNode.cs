@@ -316,22 +316,6 @@ namespace SimpleJSON
             {
                 get { return m_Value; }
             }
-
-            public override string ToString()
-            {
-                return "\"" + Escape(m_Value) + "\"";
-            }
-
-            public override string ToString(string aPrefix)
-            {
-                return ToString();
-            }
-
-            public override void Serialize(BinaryWriter aWriter)
-            {
-                aWriter.Write((byte)JSONBinaryTag.Value);
-                aWriter.Write(m_Value);
-            }
         }
     }
 }

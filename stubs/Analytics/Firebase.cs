@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 
 namespace Firebase
 {
-    public enum DependencyStatus { Available, UnavailableOther }
+    public enum DependencyStatus { Available }
 
     public partial class FirebaseApp
     {

@@ -10,7 +10,6 @@ using Object = UnityEngine.Object;
 //   FakeStore.Prices                  id -> localized price string ("$1.99"); the host fills it.
 //                                     Products not listed have no price (localizedPriceString "")
 //                                     and are not available to purchase.
-//   FakeStore.CurrencyCode            isoCurrencyCode of every product ("USD").
 //   FakeStore.ApproveNextPurchase(id) FOR TESTS ONLY: the next purchase of that product succeeds.
 //   FakeStore.ClearApprovals()        FOR TESTS ONLY: drops approvals not used yet.
 // Nothing else approves a purchase: no setting, environment variable or date. Every other
@@ -44,17 +43,13 @@ namespace UnityEngine.Purchasing
 
     public interface IPurchasingModule { }
 
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { NoProductsAvailable }
 
-    public enum PurchaseFailureReason
-    {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
-        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
-    }
+    public enum PurchaseFailureReason { ExistingPurchasePending, ProductUnavailable, PaymentDeclined }
 
     public enum PurchaseProcessingResult { Complete }
 
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { NonConsumable }
 
     public partial class ProductDefinition
     {
@@ -153,8 +148,6 @@ namespace UnityEngine.Purchasing
         /// <summary>Product id -> localized price string, set by the host before the store initialises.</summary>
         public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>();
 
-        public static string CurrencyCode = "USD";
-
         private static readonly List<string> approvals = new List<string>();
 
         /// <summary>FOR TESTS ONLY: the next purchase of <paramref name="productId"/> is approved (once).</summary>
@@ -182,7 +175,7 @@ namespace UnityEngine.Purchasing
                 product.availableToPurchase = true;
                 product.metadata.localizedPriceString = price;
                 product.metadata.localizedPrice = ParsePrice(price);
-                product.metadata.isoCurrencyCode = CurrencyCode;
+                product.metadata.isoCurrencyCode = "USD";
             }
             return product;
         }

@@ -57,12 +57,7 @@ namespace UnityEngine
                     string[] part = line.Split('\t');
                     if (part.Length != 3) continue;
                     string key = Unescape(part[1]), text = Unescape(part[2]);
-                    values[key] = part[0] switch
-                    {
-                        "int" => int.Parse(text, CultureInfo.InvariantCulture),
-                        "float" => float.Parse(text, CultureInfo.InvariantCulture),
-                        _ => text,
-                    };
+                    values[key] = part[0] == "int" ? int.Parse(text, CultureInfo.InvariantCulture) : text;
                 }
                 return values;
             }
@@ -70,9 +65,6 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static void SetInt(string key, int value) => Values[key] = value;
-        public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static void SetFloat(string key, float value) => Values[key] = value;
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) => Values.Remove(key);
 
@@ -81,8 +73,8 @@ namespace UnityEngine
             var sb = new StringBuilder();
             foreach (var kv in Values)
             {
-                string type = kv.Value is int ? "int" : kv.Value is float ? "float" : "string";
-                string text = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+                string type = kv.Value is int ? "int" : "string";
+                string text = Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
                 sb.Append(type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(text)).Append('\n');
             }
             File.WriteAllText(FilePath, sb.ToString());

@@ -35,7 +35,7 @@ namespace UnityEngine
         }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public partial struct Touch
     {
@@ -44,14 +44,7 @@ namespace UnityEngine
         public TouchPhase phase { get; internal set; }
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        Mouse0 = 323,
-    }
+    public enum KeyCode { None = 0, Escape = 27, UpArrow = 273, RightArrow = 275, LeftArrow = 276 }
 
     // One pointer (mouse button 0, and touch 0 as on a phone) and the keyboard, from the Host's queued events.
     public static partial class Input

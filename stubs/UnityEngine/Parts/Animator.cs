@@ -9,7 +9,6 @@
 //                                                              //   SendEngineMessage("ActuallyHide")
 //       .Transition(null, "Start", "Start")                    // from any state on trigger "Start"
 //       .Transition("Loop", "End", "End")                      // from state "Loop" on trigger "End"
-//       .TransitionIf("Idle", "Walk", "walking", true)         // on bool "walking" == true
 //       .Parameter("MicDialogue1", AnimatorControllerParameterType.Trigger); // listed in parameters
 //   animator.runtimeAnimatorController = c;
 // Signatures:
@@ -17,7 +16,6 @@
 //   AnimatorController Parameter(string name, AnimatorControllerParameterType type)
 //   AnimatorController State(string name, float length = 0f, string eventMethod = null, string next = null)
 //   AnimatorController Transition(string from, string to, string trigger)          (from null = any state)
-//   AnimatorController TransitionIf(string from, string to, string boolName, bool value = true)
 //   string defaultState {get;set;}    (else the first State added)
 // Transitions name their parameters, which are added to `parameters` automatically.
 // Each frame (EngineUpdate, after Update and coroutines) an enabled Animator: advances the state's
@@ -31,9 +29,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
+    public enum AnimatorCullingMode { CullCompletely = 2 }
 
-    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+    public enum AnimatorControllerParameterType { Float = 1, Trigger = 9 }
 
     [Serializable]
     public partial class AnimatorControllerParameter
@@ -66,8 +64,6 @@ namespace UnityEngine
             public string from;        // null: any state
             public string to;
             public string parameter;
-            public bool isTrigger;
-            public bool boolValue;
         }
 
         [SerializeField] internal List<AnimatorControllerParameter> parameters = new();
@@ -100,14 +96,7 @@ namespace UnityEngine
         public AnimatorController Transition(string from, string to, string trigger)
         {
             Parameter(trigger, AnimatorControllerParameterType.Trigger);
-            transitions.Add(new TransitionData { from = from, to = to, parameter = trigger, isTrigger = true });
-            return this;
-        }
-
-        public AnimatorController TransitionIf(string from, string to, string boolName, bool value = true)
-        {
-            Parameter(boolName, AnimatorControllerParameterType.Bool);
-            transitions.Add(new TransitionData { from = from, to = to, parameter = boolName, boolValue = value });
+            transitions.Add(new TransitionData { from = from, to = to, parameter = trigger });
             return this;
         }
 
@@ -138,7 +127,6 @@ namespace UnityEngine
         float stateTime;
         bool stateEnded;
         HashSet<string> triggers;
-        Dictionary<string, bool> bools;
         Dictionary<string, float> floats;
 
         public RuntimeAnimatorController runtimeAnimatorController
@@ -160,8 +148,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name) { Begin(); triggers.Add(name); }
         public void ResetTrigger(string name) { Begin(); triggers.Remove(name); }
-        public void SetBool(string name, bool value) { Begin(); bools[name] = value; }
-        public bool GetBool(string name) { Begin(); return bools.TryGetValue(name, out var v) && v; }
         public void SetFloat(string name, float value) { Begin(); floats[name] = value; }
         public float GetFloat(string name) { Begin(); return floats.TryGetValue(name, out var v) ? v : 0f; }
 
@@ -180,7 +166,6 @@ namespace UnityEngine
         {
             begun = false;
             triggers?.Clear();
-            bools?.Clear();
             floats?.Clear();
         }
 
@@ -193,7 +178,6 @@ namespace UnityEngine
         void Begin()
         {
             triggers ??= new HashSet<string>();
-            bools ??= new Dictionary<string, bool>();
             floats ??= new Dictionary<string, float>();
             if (begun) return;
             begun = true;
@@ -239,11 +223,7 @@ namespace UnityEngine
                 foreach (var t in data.transitions)
                 {
                     if ((t.from == null) != anyState || (!anyState && t.from != current)) continue;
-                    if (t.isTrigger)
-                    {
-                        if (!triggers.Remove(t.parameter)) continue;
-                    }
-                    else if (GetBool(t.parameter) != t.boolValue || (anyState && t.to == current)) continue;
+                    if (!triggers.Remove(t.parameter)) continue;
                     Enter(t.to);
                     return;
                 }

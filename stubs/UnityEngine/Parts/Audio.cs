@@ -25,7 +25,6 @@ namespace UnityEngine
             };
         }
 
-        public int samples => m_Samples;
         public int channels => m_Channels;
         public int frequency => m_Frequency;
         public float length => (float)m_Samples / m_Frequency;

@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
         public static readonly float Epsilon = float.Epsilon;
@@ -19,12 +18,6 @@ namespace UnityEngine
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
-        public static float Sign(float f) => f >= 0f ? 1f : -1f;
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
-        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Sin(float f) => (float)Math.Sin(f);
-        public static float Cos(float f) => (float)Math.Cos(f);
-        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
 
@@ -45,12 +38,10 @@ namespace UnityEngine
             Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
     }
 
-    /// <summary>UnityEngine.Random: one shared generator; InitState makes runs repeatable.</summary>
+    /// <summary>UnityEngine.Random: one shared generator with a fixed seed, so runs repeat.</summary>
     public static partial class Random
     {
         static System.Random rng = new System.Random(1);
-
-        public static void InitState(int seed) { rng = new System.Random(seed); }
 
         /// <summary>A float in [0, 1].</summary>
         public static float value => (float)rng.NextDouble();

@@ -137,7 +137,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A texture's size only (no pixels). LoadImage reads a PNG's or JPEG's size.</summary>
+    /// <summary>A texture's size only (no pixels).</summary>
     public partial class Texture2D : Object
     {
         int m_Width;
@@ -147,38 +147,6 @@ namespace UnityEngine
 
         public int width => m_Width;
         public int height => m_Height;
-
-        /// <summary>Takes the image size from PNG or JPEG bytes; false if neither.</summary>
-        public bool LoadImage(byte[] data)
-        {
-            if (data == null) return false;
-            if (data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P' && data[2] == (byte)'N' && data[3] == (byte)'G')
-            {
-                m_Width = BigEndian(data, 16);
-                m_Height = BigEndian(data, 20);
-                return true;
-            }
-            if (data.Length >= 4 && data[0] == 0xFF && data[1] == 0xD8)
-            {
-                int i = 2;
-                while (i + 9 < data.Length && data[i] == 0xFF)
-                {
-                    byte marker = data[i + 1];
-                    int length = (data[i + 2] << 8) | data[i + 3];
-                    bool startOfFrame = marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC;
-                    if (startOfFrame)
-                    {
-                        m_Height = (data[i + 5] << 8) | data[i + 6];
-                        m_Width = (data[i + 7] << 8) | data[i + 8];
-                        return true;
-                    }
-                    i += 2 + length;
-                }
-            }
-            return false;
-        }
-
-        static int BigEndian(byte[] d, int i) => (d[i] << 24) | (d[i + 1] << 16) | (d[i + 2] << 8) | d[i + 3];
     }
 
     /// <summary>Emits nothing; scripts only move and toggle its object.</summary>
