@@ -17,30 +17,12 @@ namespace DG.Tweening
             });
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration) =>
-            TweenMath.To(target, duration, tw =>
-            {
-                float from = target.position.y;
-                float to = tw.relative ? from + endValue : endValue;
-                return e =>
-                {
-                    Vector3 p = target.position;
-                    p.y = TweenMath.Lerp(from, to, e);
-                    target.position = p;
-                };
-            });
+            TweenMath.Axis(target, endValue, duration, () => target.position.y,
+                y => target.position = new Vector3(target.position.x, y, target.position.z));
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration) =>
-            TweenMath.To(target, duration, tw =>
-            {
-                float from = target.localPosition.x;
-                float to = tw.relative ? from + endValue : endValue;
-                return e =>
-                {
-                    Vector3 p = target.localPosition;
-                    p.x = TweenMath.Lerp(from, to, e);
-                    target.localPosition = p;
-                };
-            });
+            TweenMath.Axis(target, endValue, duration, () => target.localPosition.x,
+                x => target.localPosition = new Vector3(x, target.localPosition.y, target.localPosition.z));
 
         /// <summary>Only FastBeyond360 exists: the local euler angles are tweened component by component.</summary>
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode) =>
@@ -88,61 +70,27 @@ namespace DG.Tweening
     public static class DOTweenModuleSprite
     {
         public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration) =>
-            TweenMath.To(target, duration, tw =>
-            {
-                Color from = target.color;
-                return e => target.color = TweenMath.Lerp(from, endValue, e);
-            });
+            TweenMath.ColorTo(target, endValue, duration, () => target.color, c => target.color = c);
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration) =>
-            TweenMath.To(target, duration, tw =>
-            {
-                Color from = target.color;
-                return e => target.color = TweenMath.WithAlpha(from, TweenMath.Lerp(from.a, endValue, e));
-            });
+            TweenMath.FadeTo(target, endValue, duration, () => target.color, c => target.color = c);
     }
 
     public static class DOTweenModuleUI
     {
         public static Tweener DOFade(this Graphic target, float endValue, float duration) =>
-            TweenMath.To(target, duration, tw =>
-            {
-                Color from = target.color;
-                return e => target.color = TweenMath.WithAlpha(from, TweenMath.Lerp(from.a, endValue, e));
-            });
+            TweenMath.FadeTo(target, endValue, duration, () => target.color, c => target.color = c);
 
         public static Tweener DOColor(this Image target, Color endValue, float duration) =>
-            TweenMath.To(target, duration, tw =>
-            {
-                Color from = target.color;
-                return e => target.color = TweenMath.Lerp(from, endValue, e);
-            });
+            TweenMath.ColorTo(target, endValue, duration, () => target.color, c => target.color = c);
 
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration) =>
-            TweenMath.To(target, duration, tw =>
-            {
-                float from = target.anchoredPosition.x;
-                float to = tw.relative ? from + endValue : endValue;
-                return e =>
-                {
-                    Vector2 p = target.anchoredPosition;
-                    p.x = TweenMath.Lerp(from, to, e);
-                    target.anchoredPosition = p;
-                };
-            });
+            TweenMath.Axis(target, endValue, duration, () => target.anchoredPosition.x,
+                x => target.anchoredPosition = new Vector2(x, target.anchoredPosition.y));
 
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration) =>
-            TweenMath.To(target, duration, tw =>
-            {
-                float from = target.anchoredPosition.y;
-                float to = tw.relative ? from + endValue : endValue;
-                return e =>
-                {
-                    Vector2 p = target.anchoredPosition;
-                    p.y = TweenMath.Lerp(from, to, e);
-                    target.anchoredPosition = p;
-                };
-            });
+            TweenMath.Axis(target, endValue, duration, () => target.anchoredPosition.y,
+                y => target.anchoredPosition = new Vector2(target.anchoredPosition.x, y));
 
         public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration) =>
             TweenMath.To(target, duration, tw =>
@@ -157,6 +105,30 @@ namespace DG.Tweening
     {
         internal static Tweener To(Object target, float duration, Func<Tweener, Action<float>> setup) =>
             TweenRunner.Add(new Tweener { target = target, duration = duration, setup = setup });
+
+        /// <summary>One coordinate, read by get and written by set, from its value at the start to endValue (by it, when relative).</summary>
+        internal static Tweener Axis(Object target, float endValue, float duration, Func<float> get, Action<float> set) =>
+            To(target, duration, tw =>
+            {
+                float from = get();
+                float to = tw.relative ? from + endValue : endValue;
+                return e => set(Lerp(from, to, e));
+            });
+
+        internal static Tweener ColorTo(Object target, Color endValue, float duration, Func<Color> get, Action<Color> set) =>
+            To(target, duration, tw =>
+            {
+                Color from = get();
+                return e => set(Lerp(from, endValue, e));
+            });
+
+        /// <summary>The alpha alone, from its value at the start to endValue.</summary>
+        internal static Tweener FadeTo(Object target, float endValue, float duration, Func<Color> get, Action<Color> set) =>
+            To(target, duration, tw =>
+            {
+                Color from = get();
+                return e => set(WithAlpha(from, Lerp(from.a, endValue, e)));
+            });
 
         internal static float Lerp(float a, float b, float t) => a + (b - a) * t;
         internal static Vector2 Lerp(Vector2 a, Vector2 b, float t) => new Vector2(Lerp(a.x, b.x, t), Lerp(a.y, b.y, t));
