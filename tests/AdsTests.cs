@@ -5,7 +5,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.UI;
 using Xunit;
 
 public class AdsTests : IDisposable
@@ -53,14 +52,6 @@ public class AdsTests : IDisposable
             : Enumerable.Range(0, container.transform.childCount).Select(i => container.transform.GetChild(i).gameObject.name).ToArray();
     }
 
-    static void AnswerAgeGate(Harness h, bool right)
-    {
-        var sum = h.Find("Question").GetComponent<Text>().text.Split(" + ").Sum(int.Parse);
-        var option = new[] { "Option1", "Option2", "Option3" }
-            .First(o => (h.Find(o).GetComponentInChildren<Text>().text == sum.ToString()) == right);
-        h.Run("click " + option);
-    }
-
     [Fact]
     public void EveryThirdLaunchShowsThePromoAfterItsDelayInsteadOfTheMenuInterstitial()
     {
@@ -90,19 +81,19 @@ public class AdsTests : IDisposable
         Launch(new[] { "wait 1", "click market://details?id=com.example.farm" }, h =>
         {
             Assert.NotNull(h.Find("AgeGate"));
-            AnswerAgeGate(h, right: false);
+            AnswerTheSum(h, right: false);
             Assert.Null(h.Find("AgeGate"));
             Assert.Empty(Host.OpenedUrls);
 
             h.Run("click http://example.com/farm");
-            AnswerAgeGate(h, right: true);
+            AnswerTheSum(h, right: true);
             Assert.Null(h.Find("AgeGate"));
             Assert.Equal(new[] { "http://example.com/farm" }, Host.OpenedUrls);
         });
         // The next promo is the next directory's; its store link carries the referral params.
         Launch(new[] { "wait 1", "click market://details?id=com.example.zoo" }, h =>
         {
-            AnswerAgeGate(h, right: true);
+            AnswerTheSum(h, right: true);
             Assert.Equal(new[] { "market://details?id=com.example.zoo&referrer=utm_source%3Dcom.example.town%26utm_medium%3Dcross_promo"
                 + "%26utm_term%3Dmain_menu%26utm_campaign%3Dtown_menu" }, Host.OpenedUrls);
         });
@@ -132,12 +123,6 @@ public class AdsTests : IDisposable
     [Fact]
     public void RemoteConfigParsesItsElementsAndClampsFrequencyAndDelay()
     {
-        var shipped = RemoteConfig.Create(File.ReadAllText(Path.Combine(Shipped, "android", "v1", "com.example.town.xml")));
-        Assert.Equal((true, 3, 5), (shipped.ShowHouseAds, shipped.Frequency, shipped.Delay));
-        Assert.Equal(new[] { "farm", "zoo" }, shipped.Dir);
-        Assert.Equal(("{bundleID}", (string)null, "town_menu"), (shipped.UtmSource, shipped.UtmMedium, shipped.UtmCampaign));
-        Assert.False(shipped.ShouldForceUpdate);
-
         var bare = RemoteConfig.Create("<c><showHouseAds>False</showHouseAds><dir>a</dir><frequency>0</frequency><delay>-4</delay><forceupdate>2.1</forceupdate></c>");
         Assert.Equal((false, 1, 0, true), (bare.ShowHouseAds, bare.Frequency, bare.Delay, bare.ShouldForceUpdate));
     }

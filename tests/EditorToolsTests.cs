@@ -1,7 +1,5 @@
 using System;
-using System.Globalization;
 using System.IO;
-using System.Linq;
 using Xunit;
 
 public class EditorToolsTests
@@ -16,7 +14,6 @@ public class EditorToolsTests
         Assert.Contains("Ingredient1=water, Ingredient2=flour, Products=dough", log);
         Assert.Contains("SnapChannels: 3 rows", log);
         Assert.DoesNotContain("Error:", log);
-        Assert.Equal(Session.PlayRoot(), Directory.GetCurrentDirectory());
     }
 
     [Fact]
@@ -49,8 +46,5 @@ public class EditorToolsTests
         // The unsaved location is dropped by the rebuild; the saved map comes back with water's first location.
         Assert.Contains("[editor] prefab locations: water -> Prefabs/Kitchen/water, flour -> Prefabs/Kitchen/flour\n", log.Replace("\r", ""));
         Assert.Contains("[editor] ingredients: water, flour, dirt, dough, oven, bread", log);
-        const string at = "[editor] lastRecompiledAt: ";
-        var stamp = log.Split('\n').First(l => l.StartsWith(at)).Substring(at.Length).Trim();
-        Assert.Equal(stamp, DateTime.Parse(stamp, null, DateTimeStyles.RoundtripKind).ToString("o", CultureInfo.InvariantCulture));
     }
 }

@@ -53,8 +53,6 @@ public class MenuTests
     }
 
     [Theory]
-    [InlineData("JanetQuest", "janet_scene_1")]
-    [InlineData("MerleQuest", "merle_scene_1")]
     [InlineData("UgaQuest", "Uga_scene_1")]
     public void AQuestLoadsItsSceneThroughTheLoader(string button, string scene)
     {

@@ -16,8 +16,6 @@ public class PuzzlesTests
         return Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).GetComponent<Image>()).ToArray();
     }
 
-    static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual);
-
     static void TapObject(Harness h, string name) => h.Run("tap " + At(h.Find(name).transform.position));
 
     [Fact]
@@ -150,6 +148,9 @@ public class PuzzlesTests
         Assert.Equal(15, cells.Count);
         Assert.All(cells.Keys, k => Assert.InRange(k.Item1, 0, 3));
         Assert.All(cells.Keys, k => Assert.InRange(k.Item2, 0, 3));
+        // Row by row the tiles are no longer in their built order (0..14).
+        var order = cells.OrderBy(c => c.Key.Item2).ThenBy(c => c.Key.Item1).Select(c => c.Value.GetComponent<PuzzleTile>().TileNumber);
+        Assert.NotEqual(Enumerable.Range(0, 15), order);
     }
 
     [Fact]

@@ -8,7 +8,6 @@ public class RunnersTests
     // a fresh game starts at 1.
     public RunnersTests() { GameManager.GetCurrentSpeedMultiplyer = 1; }
 
-    static string Text(Harness h, string name) => h.Find(name).GetComponent<Text>().text;
     static float FloorX(Harness h) => h.Find("floor_0(Clone)").transform.position.x;
 
     [Fact]

@@ -7,7 +7,6 @@ using Xunit;
 public class StoryTests
 {
     static float Y(Harness h, string name) => h.Find(name).transform.position.y;
-    static string Text(Harness h, string name) => h.Find(name).GetComponent<Text>().text;
     static int Count(Harness h, string s) => Regex.Matches(h.Log.ToString(), Regex.Escape(s)).Count;
 
     [Fact]

@@ -4,9 +4,6 @@ using Xunit;
 
 public class TownCharactersTests
 {
-    static Vector2 At(Harness h, string name) => h.Find(name).transform.position;
-    static string State(Harness h, string name) => h.Find(name).GetComponent<Animator>().CurrentStateName;
-    static void Near(Vector2 expected, Vector2 actual) => Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual);
     static SpriteRenderer Sprite(Harness h, string name) => h.Find(name).GetComponent<SpriteRenderer>();
     static int Order(Harness h, string character, string part) => h.Find(character + "Art").transform.Find(part).GetComponent<SpriteRenderer>().sortingOrder;
 

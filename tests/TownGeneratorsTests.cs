@@ -7,7 +7,6 @@ public class TownGeneratorsTests
     // The town with its tutorial done, started, and the view panned to its far left.
     static Harness Town() => Harness.Town().Run("wait 3", "drag -6 -4.5 6 -4.5");
 
-    static string State(Harness h, string name) => h.Find(name).GetComponent<Animator>().CurrentStateName;
     static Generated[] Made() => Object.FindObjectsOfType<Generated>();
     static string F(float v) => v.ToString(CultureInfo.InvariantCulture);
 

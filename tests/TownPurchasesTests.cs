@@ -21,13 +21,7 @@ public class TownPurchasesTests : IDisposable
     {
         h.Run("tap 7.6 1");
         Assert.NotNull(h.Find("CallGrownupOverlay"));
-        h.Run("click OK");
-        var q = h.Find("Question").GetComponent<Text>().text.Split(' ');
-        int answer = int.Parse(q[0]) + (q[1] == "+" ? 1 : -1) * int.Parse(q[2]);
-        for (int i = 1; i <= 3; i++)
-            if ((h.Find("Option" + i).GetComponentInChildren<Text>().text == answer.ToString()) == right)
-                return h.Run("click Option" + i);
-        throw new InvalidOperationException("no such option");
+        return AnswerTheSum(h.Run("click OK"), right);
     }
 
     static bool Unlocked(Harness h, string section, params string[] items)

@@ -10,8 +10,6 @@ public class TownRecipesTests
     // The placed objects come from the town's restore file, as clones of their prefabs.
     static GameObject Get(Harness h, string name) => h.Find(name + "(Clone)") ?? h.Find(name);
 
-    static string State(GameObject go) => go.GetComponent<Animator>().CurrentStateName;
-
     [Fact]
     public void WaterDroppedOnFlourBecomesDoughAndCrumbsThatAppearThenFall()
     {
@@ -25,10 +23,11 @@ public class TownRecipesTests
         Assert.Equal(dough.transform.position, crumbs.transform.position);   // both where the water was let go
         Assert.Equal(7.55f, dough.transform.position.x, 2);
 
-        h.Run("wait 1");                                                      // CombineAnimationCompleted: they fall and land
+        h.Run("wait 0.4");                                                    // CombineAnimationCompleted: they fall and land
+        Assert.Equal(("Dropped", "Dropped"), (State(dough), State(crumbs)));
         Assert.True(dough.GetComponent<Draggable>().CanBePickedUp);
         Assert.True(crumbs.GetComponent<Draggable>().CanBePickedUp);
-        Assert.Equal(-3.6f, dough.transform.position.y, 2);
+        Assert.Equal(-3.6f, dough.transform.position.y, 2);                   // on the floor already: they land where they are
     }
 
     [Fact]

@@ -11,7 +11,6 @@ public class TownSaveTests
 {
     static readonly string RestoreFile = Path.Combine(Session.PlayRoot(), "Assets", "Resources", Scenes.RestoreDataPath + ".bytes");
     static string Saved(Harness h) => Path.Combine(h.DataDir, "gameData");
-    static Vector2 At(Harness h, string name) => h.Find(name).transform.position;
     static string Id(Harness h, string name) => h.Find(name).GetComponent<Ref>().GetID();
 
     // The game's own resolvers, as GameSerializer registers them.
@@ -72,7 +71,7 @@ public class TownSaveTests
         var resolver = new Resolver();
         var data = MessagePackSerializer.Deserialize<GameData>(File.ReadAllBytes(Saved(h)), resolver);
         Assert.Equal("1.0", data.version);                          // the threshold itself: kept
-        foreach (var (version, kept) in new[] { ("1.0", true), ("0.9", false), ("1.0", true), (null, false) })
+        foreach (var (version, kept) in new[] { ("1.0", true), ("0.9", false), (null, false) })
         {
             data.version = version;
             File.WriteAllBytes(Saved(h), MessagePackSerializer.Serialize(data, resolver));

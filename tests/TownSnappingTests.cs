@@ -4,10 +4,7 @@ using Xunit;
 
 public class TownSnappingTests
 {
-    static Vector2 At(Harness h, string name) => h.Find(name).transform.position;
     static string Parent(Harness h, string name) => h.Find(name).transform.parent?.name;
-    static string State(Harness h, string name) => h.Find(name).GetComponent<Animator>().CurrentStateName;
-    static void Near(Vector2 expected, Vector2 actual) => Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual);
     static SpriteRenderer Art(Harness h, string name) => h.Find(name + "Art").GetComponent<SpriteRenderer>();
 
     [Fact]

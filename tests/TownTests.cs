@@ -3,8 +3,6 @@ using Xunit;
 
 public class TownTests
 {
-    static Vector3 At(Harness h, string name) => h.Find(name).transform.position;
-
     [Fact]
     public void TownStartsHidesTheLoadingScreenThroughItsEndEventAndEnablesInput()
     {
@@ -24,13 +22,13 @@ public class TownTests
         using var h = Harness.Town();
         h.Run("wait 3", "drag -5 -3 4 2", "wait 2", "drag -2 -3.5 -6 3", "wait 2");
 
-        var box = At(h, "Box");
+        var box = h.Find("Box").transform.position;
         Assert.Equal(0.5f, box.y, 3);                 // bottom edge on the table's top edge (y 0)
         Assert.InRange(box.x, 2.5f, 5.5f);
         Assert.Equal(0.5f, box.z, 3);                 // z for a bottom edge at 0 in -5..5 mapped to -3..4
         Assert.True(h.Find("Box").GetComponent<Draggable>().CanBePickedUp);
 
-        var ball = At(h, "Ball");
+        var ball = h.Find("Ball").transform.position;
         Assert.Equal(-1.6f, ball.y, 3);               // nothing below but the floor: its top edge is y -2
         Assert.Equal(-0.9f, ball.z, 3);
         Assert.True(h.Find("Ball").GetComponent<Draggable>().CanBePickedUp);
