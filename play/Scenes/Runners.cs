@@ -13,7 +13,8 @@ public static partial class Scenes
         Host.RegisterScene("paolo_scene", PaoloFlyer);
     }
 
-    // Small helpers of this file; the rest come from Story.cs (St, ParallaxLayer) and Menu.cs (SceneLoaderObject).
+    // Small helpers of this file (Parallax serves Janet's runner in Story.cs too); the rest come from Story.cs (St,
+    // ParallaxLayer) and Menu.cs (SceneLoaderObject).
     static class Rn
     {
         // A w x h units sprite with a box collider of its size, tagged.

@@ -170,10 +170,8 @@ public static partial class Scenes
             Host.RegisterAsset("Janet/floor_" + i, tile.gameObject);
         }
         var layout = St.Make("Layout").AddComponent<SceneLayoutManager>();
-        var parallax = St.Make("Parallax").AddComponent<ParallaxManager>();
-        parallax._childParallax = new[] { ParallaxLayer(parallax.transform, "Cloud", 3, 0.5f), ParallaxLayer(parallax.transform, "Bush", -2.5f, 2) };
         var manager = St.Make("GameManager").AddComponent<JanetQuestGameManager>()
-            .Set("_tileLayout", layout).Set("_parallaxManager", parallax).Set("_levelCompletionTime", 25f);
+            .Set("_tileLayout", layout).Set("_parallaxManager", Rn.Parallax()).Set("_levelCompletionTime", 25f);
 
         var janet = St.Sprite("Janet", null, -5, -2, 1, 1.5f);
         janet.AddComponent<BoxCollider2D>().size = new Vector2(1, 1.5f);

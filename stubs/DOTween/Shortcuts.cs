@@ -59,12 +59,7 @@ namespace DG.Tweening
         }
 
         public static Tweener DOOrthoSize(this Camera target, float endValue, float duration) =>
-            TweenMath.To(target, duration, tw =>
-            {
-                float from = target.orthographicSize;
-                float to = tw.relative ? from + endValue : endValue;
-                return e => target.orthographicSize = TweenMath.Lerp(from, to, e);
-            });
+            TweenMath.Axis(target, endValue, duration, () => target.orthographicSize, s => target.orthographicSize = s);
     }
 
     public static class DOTweenModuleSprite
