@@ -42,9 +42,12 @@ public class MenuTests
     [Fact]
     public void TheTownButtonLoadsTheTownWithNoException()
     {
-        using var h = AtIntro().Run("click Next", "click Next", "click Next", "wait 3", "click Town", "wait 1");
+        using var h = AtIntro().Run("click Next", "click Next", "click Next", "wait 3", "click Town", "wait 8",
+            "tap 0 0", "tap 0 0", "tap 0 0", "tap 0 0");
         Assert.Equal("Game", Host.ActiveScene);
         Assert.DoesNotContain("Exception", h.Log.ToString());
+        Assert.Contains("FTUE Completed", h.Log.ToString());  // a first visit runs the tutorial
+        Assert.Null(h.Find("QuestPage(Clone)"));              // spawned by the menu's OnDestroy, it closed with main
     }
 
     [Fact]
@@ -104,10 +107,11 @@ public class MenuTests
     }
 
     [Fact]
-    public void MigrationSetsItsKeysAndResetDeletesItsKeysOnConfirm()
+    public void MainSetsNoTutorialKeyAndResetDeletesItsKeysOnConfirm()
     {
         using var h = AtIntro();
-        Assert.Equal(1, PlayerPrefs.GetInt("FTUECompleted", 0));
+        Assert.False(PlayerPrefs.HasKey("FTUECompleted"));   // main's migration list is empty
+        PlayerPrefs.SetInt("FTUECompleted", 1);
         PlayerPrefs.SetInt("MusicIsOff", 1);
         PlayerPrefs.SetInt("Other", 1);
         h.Run("click Next", "click Next", "click Next", "wait 3", "click Settings", "click Reset", "click No");

@@ -47,9 +47,8 @@ public static partial class Scenes
         var back = new GameObject("BackButton").AddComponent<BackButtonDelegate>();
         back.customEvent = new UnityEngine.Events.UnityEvent(); // the serializer never leaves an event null
         new GameObject("Configuration").AddComponent<Configuration>().charToMicProximityThreshold = 2f;
-        // Players of the old build had done the tutorial already.
         new GameObject("CompatibilityMigrater").AddComponent<CompatibilityMigrater>()
-            .Set("androidKeysToSetTrue", new[] { "FTUECompleted" }).Set("iOSKeysToSetTrue", new string[0]);
+            .Set("androidKeysToSetTrue", new string[0]).Set("iOSKeysToSetTrue", new string[0]);
         MenuAds(canvas);
     }
 

@@ -321,9 +321,13 @@ namespace UnityEngine
                 return;
             }
             var unloaded = objects.FindAll(go => !go.destroyed && go.transform.parentT == null && !go.persistent);
+            var before = new HashSet<GameObject>(objects);
             // As Unity unloads a scene: every object is disabled (OnDisable) before any is destroyed (OnDestroy).
             foreach (GameObject go in unloaded) DisableTree(go);
             foreach (GameObject go in unloaded) DestroyNow(go);
+            // What the unload spawned (an OnDestroy's Instantiate) closes with the old scene.
+            foreach (GameObject go in objects.FindAll(go => !before.Contains(go) && !go.transform.root.gameObject.persistent))
+                if (!go.destroyed) DestroyNow(go);
             activeScene = name;
             Time.levelLoadTime = Time.now;
             RunDeferred(build);
