@@ -16,13 +16,13 @@ public class BackButtonDelegate : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// GetKey is true on every frame the key is held, so Quit or the custom event can fire several
-	/// times for one press.
+	/// GetKeyDown is true only on the frame the key goes down, so Quit or the custom event fires once
+	/// for one press.
 	/// </summary>
 	void Update ()
 	{
 		// On pressing Android Back Button
-		if(Input.GetKey(KeyCode.Escape))
+		if(Input.GetKeyDown(KeyCode.Escape))
 		{
 			if(action == BackButtonDelegate.Action.Quit)
 				Application.Quit();				// Quit Application

@@ -11,7 +11,11 @@ public class Hyperlink : MonoBehaviour {
         if (!usePlatformSpecificURLs)
             Application.OpenURL(url);
         else
+#if UNITY_IOS
+            Application.OpenURL(iOSURL);
+#else
             Application.OpenURL(androidURL);
+#endif
     }
 
     public bool UsesPlatformSpecificURL(){

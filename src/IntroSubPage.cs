@@ -28,6 +28,8 @@ public class IntroSubPage : MonoBehaviour
         _numObjectToHide = _fadeElement.Length;
         for (int i = 0; i < _fadeElement.Length; i++)
         {
+            // A fade still running would complete into this count, so it is stopped first.
+            _fadeElement[i].DOKill();
             _fadeElement[i].DOFade(0,0.25f).OnComplete(OnTweenComplete);
         }
     }

@@ -181,7 +181,7 @@ public class KidozManager : MonoBehaviour
     
     /// <summary>
     /// Clears the pending state so a late cross-promo answer cannot trigger a menu ad outside the
-    /// menu.
+    /// menu, and lifts a cross-promo's cancel so the next visit decides its menu ad anew.
     /// </summary>
     public void OnMainMenuEnd()
     {
@@ -189,6 +189,7 @@ public class KidozManager : MonoBehaviour
         isInMainMenu = false;
         isShowingMainMenuAd = false;
         pendingMainMenuAd = false;
+        canShowMenuAdd = true;
         willShowCrossPromo = false;
     }
 

@@ -28,7 +28,7 @@ public class RemoteConfig
 
 	public string ForceUpdate{ get; set; }
 
-    public bool ShouldForceUpdate{ get { return !ForceUpdate.Equals("-1"); } }
+    public bool ShouldForceUpdate{ get { return ForceUpdate != null && !ForceUpdate.Equals("-1"); } }
 
 	public static RemoteConfig Create(string rawXML)
 	{

@@ -100,12 +100,16 @@ public class AdsTests : IDisposable
     }
 
     [Fact]
-    public void ARequiredVersionAboveTheAppsShowsTheUpdateMessageAndAnEqualOneDoesNot()
+    public void ARequiredVersionAboveTheAppsShowsTheUpdateMessageAndAnEqualOrMissingOneDoesNot()
     {
         Server(("forceupdate", "1.2"));
         Assert.Contains("ShowMessagePopup(\"(singleton) NativeBridge\", \"Update Available\", \"Please update game\", \"Ok\")", Launch(new[] { "wait 1" }));
         Server(("forceupdate", "1.0"));
         Assert.DoesNotContain("Update Available", Launch(new[] { "wait 1" }));
+        Server(("forceupdate", null));   // the element is optional
+        string missing = Launch(new[] { "wait 1" });
+        Assert.DoesNotContain("failed to initialize", missing);
+        Assert.DoesNotContain("Update Available", missing);
     }
 
     [Fact]
@@ -173,6 +177,19 @@ public class AdsTests : IDisposable
         string failed = Launch(new[] { "wait 8" });
         Assert.Contains("Error: AdsManager's DataClient failed to initialize", failed);
         Assert.Contains("[ads] interstitial shown", failed);
+    }
+
+    [Fact]
+    public void AVisitThatShowsThePromoLeavesTheNextVisitsMenuInterstitialOn()
+    {
+        Server(("frequency", "2"));
+        using var h = new Harness("main", Path.Combine(data, "prefs"));
+        h.Run("wait 3", "load Game", "wait 1", "load main", "wait 3", "load Game", "wait 1", "load main", "wait 3");
+        string log = h.Log.ToString();
+        string[] visits = log.Split("[host] scene 'main' loaded");
+        Assert.Contains("OnWillShowCrossPromo: True", visits[2]);
+        Assert.Contains("OnWillShowCrossPromo: False", visits[3]);
+        Assert.Contains("[ads] interstitial shown", visits[3]);
     }
 
     // Lines starting with `failing` throw, as a provider whose SDK fails; the rest go to the log.

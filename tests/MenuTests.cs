@@ -28,6 +28,15 @@ public class MenuTests
     }
 
     [Fact]
+    public void ANextDuringAPagesFadeInSwapsItOnlyOnceItHasFadedOut()
+    {
+        using var h = AtIntro().Run("click Next", "wait 0.45", "click Next", "wait 0.12");
+        Assert.Equal("merle_intro(Clone)", Page(h));   // its fade-in has ended, its fade-out not yet
+        h.Run("wait 0.2");
+        Assert.Equal("uga_intro(Clone)", Page(h));
+    }
+
+    [Fact]
     public void BackIsClampedAtTheFirstPageAndItsButtonSlidesAway()
     {
         using var h = AtIntro();
@@ -101,9 +110,9 @@ public class MenuTests
         back.action = BackButtonDelegate.Action.CustomEvent;
         int fired = 0;
         back.customEvent.AddListener(() => fired++);
-        g.Run("key Escape 0.1");
+        g.Run("key Escape 0.1");   // held over several frames: one press
         Assert.False(Host.QuitRequested);
-        Assert.True(fired > 0);
+        Assert.Equal(1, fired);
     }
 
     [Fact]

@@ -58,6 +58,9 @@ namespace DG.Tweening
             return tween;
         }
 
+        /// <summary>Kills the running tweens of this target (with <paramref name="complete"/> they end first) and returns how many.</summary>
+        public static int DOKill(this Component target, bool complete = false) => TweenRunner.Kill(target, complete);
+
         public static Tweener DOOrthoSize(this Camera target, float endValue, float duration) =>
             TweenMath.Axis(target, endValue, duration, () => target.orthographicSize, s => target.orthographicSize = s);
     }

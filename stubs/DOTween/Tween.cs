@@ -171,6 +171,13 @@ namespace DG.Tweening
 
         internal static void Remove(Tween tween) => tweens.Remove(tween);
 
+        internal static int Kill(Object target, bool complete)
+        {
+            var running = tweens.FindAll(t => ReferenceEquals(t.target, target) && !t.killed && !t.completed);
+            foreach (var tween in running) tween.KillTween(complete);
+            return running.Count;
+        }
+
         protected override void Fresh() => tweens.Clear();
 
         protected override void Tick()
