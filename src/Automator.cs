@@ -31,12 +31,13 @@ public class Automator : ScriptableObject
             UseShellExecute = false
         };
 
-        var proc = new System.Diagnostics.Process { StartInfo = start };
+        using var proc = new System.Diagnostics.Process { StartInfo = start };
         proc.Start();
-        // Stdout is read fully before stderr; a script that fills the stderr buffer first can
-        // stall both processes.
+        // Stderr is read in the background while stdout is read, so a script that fills the stderr
+        // buffer first cannot stall both processes.
+        var errorsRead = proc.StandardError.ReadToEndAsync();
         var output = proc.StandardOutput.ReadToEnd();
-        var errors = proc.StandardError.ReadToEnd();
+        var errors = errorsRead.Result;
         proc.WaitForExit();
 
         // A nonzero exit code logs stdout and stderr together as one error.

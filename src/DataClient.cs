@@ -66,7 +66,7 @@ public class DataClient : MonoBehaviour {
 		string path = SubstitutePathVariables(MAIN_CONFIG_PATH);
 		string url = GetURLForPath(path);
 		Debug.LogFormat("URL: {0}", url);
-		WWW remoteConfigRequest = new WWW(url);
+		using WWW remoteConfigRequest = new WWW(url);
 
 		yield return remoteConfigRequest;
 

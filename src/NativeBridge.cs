@@ -52,12 +52,12 @@ public class NativeBridge : MonoBehaviour
 
 	public void ShowMessage(string title, string msg, string btnOk)
 	{
-		NativeAndroid.showMessage (instance.gameObject.name, title, msg, btnOk);
+		NativeAndroid.showMessage (Instance.gameObject.name, title, msg, btnOk);
 	}
 
 	public void ShowDialog(string title, string msg, string btnOk, string cancel)
 	{
-		NativeAndroid.showDialog (instance.gameObject.name, title, msg, btnOk, cancel);
+		NativeAndroid.showDialog (Instance.gameObject.name, title, msg, btnOk, cancel);
 	}
 
 	public void OnMessagePopUpCallBack( string buttonIndex )

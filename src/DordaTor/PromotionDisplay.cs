@@ -71,9 +71,9 @@ namespace DordaTor
 
 			if (deviceSpecs.IsLandscape)
 			{
-				// This shrinks by 0.05 relative to the current scale rather than setting an
-				// absolute value.
-				AdsContainer.localScale = new Vector3(AdsContainer.localScale.x - 0.05f, AdsContainer.localScale.y - 0.05f , AdsContainer.localScale.z);
+				// x and y are set to 0.05 under full size on every show, so repeated shows do not
+				// shrink it further.
+				AdsContainer.localScale = new Vector3(1f - 0.05f, 1f - 0.05f , AdsContainer.localScale.z);
 			}
 			else
 			{

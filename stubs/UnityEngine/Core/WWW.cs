@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public partial class WWW
+    public partial class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         readonly Task<byte[]> request;
@@ -39,6 +39,9 @@ namespace UnityEngine
                 throw new HttpRequestException((int)response.StatusCode + " " + response.ReasonPhrase);
             return await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
         }
+
+        /// <summary>Drops the request; nothing native is held here.</summary>
+        public void Dispose() { }
 
         public bool isDone => request == null || request.IsCompleted;
 
