@@ -58,12 +58,12 @@ public class MarleQuestGameManager : GameManager
         }
 
         base.Update();
-        // Completion needs both the scroll time and the insect count. This branch leaves
-        // _isGameOver false, so OnCompletion is raised on every Update while both conditions hold.
+        // Completion needs both the scroll time and the insect count.
         if (_currentLevelProgression >= _levelCompletionTime && _marleController._insectCounter >= insectCounter)
         {
             StopCoroutine("Start");
             _currentLevelProgression = _levelCompletionTime;
+            _isGameOver = true;
             if (OnCompletion != null)
             {
                 OnCompletion();

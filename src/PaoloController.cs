@@ -11,10 +11,12 @@ public class PaoloController : PlayerController
     private void OnEnable()
     {
         LeanTouch.OnFingerTap += OnJump;
+        GameManager.OnSpeedChange += OnSpeedChange;
     }
     private void OnDisable()
     {
         LeanTouch.OnFingerTap -= OnJump;
+        GameManager.OnSpeedChange -= OnSpeedChange;
     }
 
     /// <summary>

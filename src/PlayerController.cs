@@ -36,7 +36,7 @@ public class PlayerController : MonoBehaviour
         GameManager.OnSpeedChange -= OnSpeedChange;
     }
 
-    private void OnSpeedChange(float currentSpeed)
+    protected void OnSpeedChange(float currentSpeed)
     {
         Debug.Log(currentSpeed);
         // Animation speed follows game speed through the "animMultiplyer" float, which the

@@ -21,11 +21,13 @@ public class UgaController : PlayerController
     private void OnEnable()
     {
         GameInputController.OnTap += OnJump;
+        GameManager.OnSpeedChange += OnSpeedChange;
     }
 
     private void OnDisable()
     {
         GameInputController.OnTap -= OnJump;
+        GameManager.OnSpeedChange -= OnSpeedChange;
     }
 
     public void OnJump()

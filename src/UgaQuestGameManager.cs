@@ -63,6 +63,7 @@ public class UgaQuestGameManager : GameManager
         {
             StopCoroutine("Start");
             _currentLevelProgression = _levelCompletionTime;
+            _isGameOver = true;
             if (OnCompletion != null)
             {
                 OnCompletion();

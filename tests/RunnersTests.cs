@@ -10,15 +10,21 @@ public class RunnersTests
 
     static float FloorX(Harness h) => h.Find("floor_0(Clone)").transform.position.x;
 
+    // Completion is raised once, not again every frame after it.
     [Fact]
     public void MerleCollectsInsectsAndCompletesOnlyWithTheTimeAndAllInsects()
     {
         using var h = new Harness("merle_scene_4");
+        int completions = 0;
+        System.Action completed = () => completions++;
+        MarleQuestGameManager.OnCompletion += completed;
         h.Run("key RightArrow 3.8", "key UpArrow", "wait 1", "key RightArrow 6.5");
         Assert.Equal("3", Text(h, "Counter"));
         Assert.Null(h.Find("CompletePanel"));
         h.Run("key RightArrow 2");
+        MarleQuestGameManager.OnCompletion -= completed;
         Assert.NotNull(h.Find("CompletePanel"));
+        Assert.Equal(1, completions);
         Assert.Equal("Merle_idle", h.Find("Merle").GetComponent<Animator>().CurrentStateName);
         h.Run("click Next", "wait 2.6");
         Assert.Equal("main", Host.ActiveScene);
@@ -94,11 +100,15 @@ public class RunnersTests
         Assert.Equal(1f, Time.timeScale);
     }
 
+    // Completion is raised once; the speed rise after 15 s reaches Uga's animator.
     [Fact]
     public void UgaChangesLaneOnTapCollectsBoltsAndCompletes()
     {
         using var h = new Harness("Uga_scene_2");
         var uga = h.Find("Uga").transform;
+        int completions = 0;
+        System.Action completed = () => completions++;
+        UgaQuestGameManager.OnCompletion += completed;
         h.Run("wait 1.5");
         Assert.Equal("1", Text(h, "Counter"));
         Assert.Contains(h.Find("Bolt").GetComponentsInChildren<ParticleSystem>(), p => p != null);
@@ -110,6 +120,10 @@ public class RunnersTests
         h.Run("wait 5");
         Assert.Equal("4", Text(h, "Counter"));
         Assert.NotNull(h.Find("CompletePanel"));
+        h.Run("wait 2.5");
+        UgaQuestGameManager.OnCompletion -= completed;
+        Assert.Equal(1, completions);
+        Assert.Equal(1.125f, uga.GetComponent<Animator>().GetFloat("animMultiplyer"));
     }
 
     [Fact]
