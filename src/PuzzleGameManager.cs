@@ -90,7 +90,7 @@ public class PuzzleGameManager : MonoBehaviour
     /// </summary>
     IEnumerator MoveTile(PuzzleObject obj, Vector3 endPos)
     {
-        while (obj.transform.position != endPos)
+        while (obj.transform.position != endPos && obj != _selectedTile)
         {
             obj.transform.position = Vector3.MoveTowards(obj.transform.position, endPos, Time.deltaTime*10);
             yield return null;
@@ -106,7 +106,7 @@ public class PuzzleGameManager : MonoBehaviour
         // Zero-length raycast acts as a point test against colliders on the "Tile" layer only.
         RaycastHit2D hit = Physics2D.Raycast(point, Vector2.zero, 0, 1 << LayerMask.NameToLayer("Tile"));
 
-        if (hit)
+        if (hit && _tilePositions != null)
         {
             Ray cameraRay = Camera.main.ScreenPointToRay(finger.ScreenPosition);
             float dist = 0;

@@ -95,7 +95,7 @@ public class PuzzleSolver : MonoBehaviour
         Vector3 m = Camera.main.ScreenToWorldPoint(finger.ScreenPosition);
         // A zero-length cast acts as a point test, limited to colliders on the "Tile" layer.
         RaycastHit2D hit = Physics2D.Raycast(m, Vector2.zero, 0.0f, 1<<LayerMask.NameToLayer("Tile"));
-        if(hit)
+        if(hit && !isSuffling)
         {
             PuzzleTile puzzleTile = hit.collider.GetComponent<PuzzleTile>();
             // The previous slot is included here, so the player may slide back the tile just

@@ -118,6 +118,16 @@ public class PuzzlesTests
         Near(Homes[5], piece.position);
     }
 
+    // A drag before the scatter leaves the picture as it is.
+    [Fact]
+    public void JigsawIgnoresDragsBeforeTheScatter()
+    {
+        using var h = new Harness("puzzle");
+        h.Run("wait 0.5", "drag " + At(Homes[0]) + " 3 3", "wait 0.5");
+        Near(Homes[0], h.Find("piece_0").transform.position);
+        Assert.DoesNotContain("Exception", h.Log.ToString());
+    }
+
     [Fact]
     public void JigsawAllPlacedShowsPictureThenDialogAndEnding()
     {
@@ -182,5 +192,29 @@ public class PuzzlesTests
         var after = Grid(h);
         Assert.Same(cells[mover], after[gap]);
         Assert.False(after.ContainsKey(mover));
+    }
+
+    // A tap on the tile the shuffle slides into the gap (the cell the moving tile left) is ignored, so no
+    // two tiles meet in one cell.
+    [Fact]
+    public void SlidingIgnoresTapsDuringTheShuffle()
+    {
+        using var h = new Harness("sliding_puzzle");
+        var grid = h.Find("SlidingPuzzle").transform;
+        var tiles = Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i)).ToList();
+        bool Off(float cell) => Math.Abs(cell - MathF.Round(cell)) > 0.01f;
+        Transform moving = null;
+        while (moving == null)
+        {
+            h.Run("wait 0.0167");
+            moving = tiles.FirstOrDefault(t => Off((t.position.x + 2) / 1.33f) || Off((2 - t.position.y) / 1.33f));
+        }
+        int left = moving.GetComponent<PuzzleTile>().SlotId;
+        h.Run("tap " + At(new Vector3(-2 + 1.33f * (left % 4), 2 - 1.33f * (left / 4))));
+        for (int i = 0; i < 6; i++)
+        {
+            h.Run("wait 0.0167");
+            Assert.DoesNotContain(tiles, a => tiles.Any(b => a != b && (a.position - b.position).magnitude < 1));
+        }
     }
 }
