@@ -85,7 +85,7 @@ public class MarleGameUIController : GameInputController
             return;
 
         base.OnMoveRightUp();
-        if (!Left || !marleController._OnAir)
+        if (!Left || marleController._OnAir)
         {
             marleController._animator.CrossFade(marleController.idleAnimation, 0.125f);
         }

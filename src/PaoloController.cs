@@ -25,6 +25,8 @@ public class PaoloController : PlayerController
     /// </summary>
     private void OnJump(Lean.Touch.LeanFinger finger)
     {
+        if (this._isDead || this._isPause)
+            return;
         this._isJump = true;
     }
 

@@ -94,9 +94,8 @@ public class PlayerController : MonoBehaviour
 
     protected virtual void OnTriggerEnter2D(Collider2D collision)
     {
-        // The enemy check runs before the dead and pause guard, so enemy contact still raises
-        // OnEnemy while dead or paused.
-        if (collision.gameObject.tag == "Enemy")
+        // Enemy contact while dead or paused is ignored, like every other trigger.
+        if (collision.gameObject.tag == "Enemy" && _isDead == false && this._isPause == false)
         {
             Debug.Log("Enemy collided");
             this._isDead = true;

@@ -45,8 +45,8 @@ public class SpriteParallax : MonoBehaviour
         // random and items enter just past the right screen edge.
         this._useRandomPos = !Mathf.Approximately(this._minDistance, this._maxDistance);
 
-        // The pool starts with three inactive instances of random prefabs. GetParallaxItem only
-        // takes from this pool and never instantiates, so spawns rely on it holding an item.
+        // The pool starts with three inactive instances of random prefabs. GetParallaxItem takes
+        // from this pool and adds another such instance when it is empty.
         for (int i = 0; i < 3; i++)
         {
             prefab = this._parallaxPrefab[Random.Range(0, this._parallaxPrefab.Length)];
@@ -123,6 +123,13 @@ public class SpriteParallax : MonoBehaviour
     private ParallaxItem GetParallaxItem()
     {
         ParallaxItem item = null;
+
+        if (this._parallaxItemsPool.Count == 0)
+        {
+            GameObject prefab = Instantiate(this._parallaxPrefab[Random.Range(0, this._parallaxPrefab.Length)], this.transform);
+            prefab.SetActive(false);
+            this._parallaxItemsPool.Add(prefab.GetComponent<ParallaxItem>());
+        }
 
         int index = Random.Range(0, this._parallaxItemsPool.Count);
         item = _parallaxItemsPool[index];
