@@ -90,7 +90,7 @@ public class PuzzleGameManager : MonoBehaviour
     /// </summary>
     IEnumerator MoveTile(PuzzleObject obj, Vector3 endPos)
     {
-        while (obj.transform.position != endPos && obj != _selectedTile)
+        while (obj.transform.position != endPos && obj != _selectedTile && obj.GetComponent<Collider2D>().enabled)
         {
             obj.transform.position = Vector3.MoveTowards(obj.transform.position, endPos, Time.deltaTime*10);
             yield return null;
