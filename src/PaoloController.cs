@@ -11,10 +11,12 @@ public class PaoloController : PlayerController
     private void OnEnable()
     {
         LeanTouch.OnFingerTap += OnJump;
+        GameManager.OnSpeedChange += OnSpeedChange;
     }
     private void OnDisable()
     {
         LeanTouch.OnFingerTap -= OnJump;
+        GameManager.OnSpeedChange -= OnSpeedChange;
     }
 
     /// <summary>
@@ -23,6 +25,8 @@ public class PaoloController : PlayerController
     /// </summary>
     private void OnJump(Lean.Touch.LeanFinger finger)
     {
+        if (this._isDead || this._isPause)
+            return;
         this._isJump = true;
     }
 
