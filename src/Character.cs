@@ -275,9 +275,9 @@ public class Character : MonoBehaviour {
             if (!HasIntroducedSelf) {
                 animator.SetTrigger(introductionDialogueTrigger);
                 HasIntroducedSelf = true;
-            } else {
-                // Refill when all lines have been used; with no MicDialogue parameters, Dequeue on
-                // the refilled empty queue throws.
+            } else if (micDialogueTriggers.Count > 0) {
+                // Refill when all lines have been used; a character with no MicDialogue parameters
+                // says no line.
                 if (shuffledDialogueTriggers.Count == 0) ResetShuffledDialogueTriggers();
 
                 var randomComment = shuffledDialogueTriggers.Dequeue();

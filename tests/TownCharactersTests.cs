@@ -57,6 +57,16 @@ public class TownCharactersTests
     }
 
     [Fact]
+    public void ACharacterWithoutMicLinesIsDroppedAtTheMicAgainAfterItsIntroduction()
+    {
+        using var h = Stage();
+        h.Run("drag 11.8 -3.6 10.6 3 1", "wait 1", "drag 11 2.8 12.5 -3.6 1", "wait 1");   // Leo has no MicDialogue lines
+        var log = Logged(h, "drag 12.5 -3.6 10.6 3 1", "wait 1");
+        Assert.DoesNotContain("Exception", log);
+        Assert.True(h.Find("Leo").GetComponent<Draggable>().CanBePickedUp);      // the landing ran to its end
+    }
+
+    [Fact]
     public void ADroppedCharacterTakesAFreeMicBeforeAPointAndAPointBeforeAnotherCharacter()
     {
         using var h = Stage();
