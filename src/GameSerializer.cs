@@ -137,9 +137,11 @@ public class GameSerializer : MonoBehaviour
 		else
 		{
 			GameData restoreData = BytesToGameData(fileStorage.GetRestoreDataFile().Read());
-			// This throws if the restore file is empty, because BytesToGameData returns null for
-			// zero bytes.
-			gameData.lockedSections = restoreData.lockedSections;
+			// An empty restore file gives null (BytesToGameData), and the sections stay empty.
+			if(restoreData != null)
+			{
+				gameData.lockedSections = restoreData.lockedSections;
+			}
 		}
 
 		return gameData;

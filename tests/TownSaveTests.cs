@@ -64,6 +64,15 @@ public class TownSaveTests
     }
 
     [Fact]
+    public void WithAnEmptyRestoreFileTheTownKeepsItsLayoutAndQuittingSavesIt()
+    {
+        using var h = new Harness().TutorialDone();
+        Host.RegisterAsset(Scenes.RestoreDataPath, new TextAsset(""));
+        h.Run("load Game", "wait 3", "quit");
+        Assert.NotEmpty(File.ReadAllBytes(Saved(h)));             // the reset left it empty; the quit wrote the town
+    }
+
+    [Fact]
     public void ASaveOlderThanTheThresholdVersionOrWithoutOneIsReset()
     {
         using var h = Harness.Town();
