@@ -57,9 +57,9 @@ public class Quest : QuestTask
 
     private void OnTaskCompleted(QuestTask task)
     {
+        todo.Remove(task);
         if (status == Status.InProgress)
         {
-            todo.Remove(task);
             if (todo.Count > 0) // still some tasks left
             {
                 if (task == enumerator.Current)
@@ -71,9 +71,9 @@ public class Quest : QuestTask
             }
             else // no more tasks left
             {
-                // Execute interactions the mark Task as done (This Quest).
-                onCompletedInteractions.InvokeAll();
-                // Passing this quest's own object satisfies Complete's owner check.
+                status = Status.Completed;
+                // Passing this quest's own object satisfies Complete's owner check; Complete runs
+                // the interactions that mark this Quest as done.
                 Complete(gameObject);
                 Debug.Log("Quest Completed");
             }
@@ -92,7 +92,7 @@ public class Quest : QuestTask
                 current = enumerator.Current;
             }
             // restart instructions
-            current.Instruct();
+            if (current != null) current.Instruct();
         }
     }
 
@@ -101,6 +101,7 @@ public class Quest : QuestTask
         if (status == Status.Initialized)
         {
             status = Status.InProgress;
+            state = State.InProgress;
 
             ShowNextInstruction();
         }

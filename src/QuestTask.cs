@@ -47,8 +47,7 @@ public class QuestTask : MonoBehaviour
     /// </summary>
     public void Complete(GameObject sender)
     {
-        // Quest overrides nothing here. Its onCompletedInteractions runs once in OnTaskCompleted
-        // and again in this method.
+        // Quest overrides nothing here; its onCompletedInteractions run in this method alone.
         if (sender == owner && state == State.InProgress || canCompleteAnytime)
         {
             state = State.Completed;

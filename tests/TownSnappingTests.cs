@@ -100,7 +100,8 @@ public class TownSnappingTests
         Assert.Equal("PotSpot", Parent(h, "Flower"));
         Assert.Null(h.Find("Flower").GetComponent<Draggable>());        // the snap task keeps it in the pot
         var log = h.Log.ToString();
-        Assert.Equal(2, log.Split('\n').Count(l => l.Trim() == "Quest Task Completed"));
+        Assert.True(h.Find("Flower").GetComponent<Quest>().HasCompleted());      // the quest completes as a task too
+        Assert.Equal(3, log.Split('\n').Count(l => l.Trim() == "Quest Task Completed"));   // its two tasks, then itself
         Assert.True(log.LastIndexOf("Quest Task Completed") < log.IndexOf("Quest Completed"));
     }
 
