@@ -93,6 +93,8 @@ public class SnapPoint : MonoBehaviour {
         }
 
         if (currentSnappables.Count > 0) {
+            // Snap re-layers only a point that held nothing, so a restored point is re-layered here.
+            if (shouldSetOrderInLayer) ChangeSortingOrderBy(snappedOrderInLayer);
             if (canSnapMultiple) {
                 foreach (Snappable snappable in currentSnappables) {
                     // snapAnyway re-applies points to Snappables already in the list; no lerp, so
@@ -135,12 +137,12 @@ public class SnapPoint : MonoBehaviour {
         }
     }
 
-    private void OnSnappableDestroyed() {
+    private void OnSnappableDestroyed(Snappable destroyed) {
         Snappable snappable = null;
         if (currentSnappables.Count > 0) {
-            // The event carries no sender, so the first entry is taken; on a multi-slot point this
-            // may not be the Snappable that was destroyed.
-            snappable = currentSnappables[0];
+            // The event names the Snappable that was destroyed, which on a multi-slot point need
+            // not be the first entry.
+            snappable = destroyed;
         }
 
         Unsnap(snappable);

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class Snappable : MonoBehaviour {
 
-    public delegate void OnDestroyedEventHandler();
+    public delegate void OnDestroyedEventHandler(Snappable snappable);
     public event OnDestroyedEventHandler OnDestroyedEvent;
 
     public delegate void OnSnappedEventHandler();
@@ -85,7 +85,7 @@ public class Snappable : MonoBehaviour {
 
     void OnDestroy() {
         if (OnDestroyedEvent != null) {
-            OnDestroyedEvent.Invoke();
+            OnDestroyedEvent.Invoke(this);
         }
 
         if (draggable) {
@@ -120,9 +120,9 @@ public class Snappable : MonoBehaviour {
 
             snapPoint.Snap(this);
 
-            if ( shouldSetOrderInLayer ) {
+            if ( shouldSetOrderInLayer && currentSnapPoint != snapPoint ) {
                 // The same amount is subtracted in Unsnap, so snaps and unsnaps must stay paired
-                // or the order drifts.
+                // or the order drifts; a drop on the point it holds adds nothing.
                 ChangeSortingOrderBy(snappedOrderInLayer);
             }
 
