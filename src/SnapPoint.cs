@@ -93,7 +93,6 @@ public class SnapPoint : MonoBehaviour {
         }
 
         if (currentSnappables.Count > 0) {
-            // Snap re-layers only a point that held nothing, so a restored point is re-layered here.
             if (shouldSetOrderInLayer) ChangeSortingOrderBy(snappedOrderInLayer);
             if (canSnapMultiple) {
                 foreach (Snappable snappable in currentSnappables) {
