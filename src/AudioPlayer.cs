@@ -70,7 +70,7 @@ public class AudioPlayer : MonoBehaviour
     private AudioSource bgAudioSource;
 
     /// <summary>
-    /// Destroy takes effect at the end of the frame, so a duplicate still runs the rest of Awake.
+    /// Destroy takes effect at the end of the frame, so a duplicate returns at once.
     /// </summary>
     private void Awake()
     {
@@ -81,6 +81,7 @@ public class AudioPlayer : MonoBehaviour
         else
         {
             Destroy(gameObject);
+            return;
         }
 
         bgAudioSource = GetComponent<AudioSource>();

@@ -269,7 +269,9 @@ public class Base : MonoBehaviour
         // MoveTowards does not overshoot, so the loop ends when the position reaches the end.
         while (distance > Mathf.Epsilon)
         {
-            TargetPosition = Vector2.MoveTowards(TargetPosition, end, speed * Time.fixedDeltaTime);
+            Vector3 next = Vector2.MoveTowards(TargetPosition, end, speed * Time.fixedDeltaTime);
+            next.z = TargetPosition.z;
+            TargetPosition = next;
             yield return new WaitForFixedUpdate();
             distance = Vector2.Distance(TargetPosition, end);
         }

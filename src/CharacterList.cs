@@ -26,6 +26,7 @@ public class CharacterList : MonoBehaviour {
     private void AddCharacter(Character character) {
         if (!characters.Contains(character)) {
             characters.Add(character);
+            if (charDataList.Exists(d => d.character == character)) return;
 
             // The next band comes from the list length, e.g. a third character starts at 200.
             var bandwidthStartIndex = charDataList.Count;
@@ -37,7 +38,8 @@ public class CharacterList : MonoBehaviour {
     }
 
     private void RemoveCharacter(Character character) {
-        // Only the lookup set is updated; the character's band entry stays in charDataList.
+        // Only the lookup set is updated; the character's band entry stays in charDataList, and
+        // AddCharacter reuses it.
         characters.Remove(character);
     }
 

@@ -44,8 +44,8 @@ public class DragCoordinator : MonoBehaviour
     }
 
     /// <summary>
-    /// hasPickedUpObject is set only when a Draggable accepts the pickup; a hit that fails still
-    /// overwrites draggedObject.
+    /// hasPickedUpObject is set only when a Draggable accepts the pickup; a hit that fails leaves
+    /// draggedObject empty.
     /// </summary>
     private void PickUpObject(RaycastHit2D currentHit, ref bool hasPickedUpObject)
     {
@@ -74,6 +74,10 @@ public class DragCoordinator : MonoBehaviour
 
                 draggedObject.PickUp();
                 hasPickedUpObject = true;
+            }
+            else
+            {
+                draggedObject = null;
             }
         }
     }

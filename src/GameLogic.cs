@@ -32,7 +32,7 @@ public class GameLogic : MonoBehaviour {
 
     [Header("Scene Configuration")]
     [Tooltip("If checked, Draggables will animate their initial fall")]
-    private bool animateDraggablesOnLoad;
+    [SerializeField] private bool animateDraggablesOnLoad;
     [Tooltip("The name of the Character who will be presenting the FTUE")]
     [SerializeField] private string ftueCharacterName;
     [Tooltip("If set, the GameFabricator will read the saved data and re-create the Scene accordingly")]
@@ -212,6 +212,7 @@ public class GameLogic : MonoBehaviour {
 
         Draggable.OnAnyDraggedStartEvent -= EnableScrollers;
         Draggable.OnAnyDraggedEndEvent -= DisableScrollers;
+        InputHandler.OnTapStartSuperEvent -= OnFirstInteraction;
 
         loadingScreen.OnHiddenEvent -= OnLoadingScreenHidden;
 

@@ -72,9 +72,8 @@ public class InstructionSet : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Only unsubscribes instructions on this GameObject; listed instructions on other objects
-        // stay subscribed.
-        Instruction[] instructionSet = GetComponents<Instruction>();
+        // Unsubscribes the listed instructions, which Awake subscribed, wherever they live.
+        Instruction[] instructionSet = instructions.ToArray();
         foreach(Instruction instruction in instructionSet)
         {
             instruction.OnCompletionEvent -= GoToNextInstruction;

@@ -59,6 +59,11 @@ public class RecipeProduct : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        Draggable.OnAnyDraggedStartEvent -= ResetZIndexSortingState;
+    }
+
     /*** Animation Event Inteface ***/
     public void CombineAnimationCompleted()
     {

@@ -16,8 +16,7 @@ public class SnapEventDispatcher : MonoBehaviour {
     [SerializeField] private SnapPoint targetSnapPoint;
 
     void Awake() {
-        // Runs before the null checks below, so an empty target with a matching type throws here
-        // before its error is logged.
+        // An empty target with a matching type is not registered, and its error is logged below.
         RegisterEventHandlers();
 
         if (targetType == TargetType.Snappable) {
@@ -43,19 +42,19 @@ public class SnapEventDispatcher : MonoBehaviour {
     }
 
     private void RegisterEventHandlers() {
-        if (targetType == TargetType.Snappable) {
+        if (targetType == TargetType.Snappable && targetSnappable) {
             targetSnappable.OnSnappedEvent += TargetReached;
         }
-        else if (targetType == TargetType.SnapPoint) {
+        else if (targetType == TargetType.SnapPoint && targetSnapPoint) {
             targetSnapPoint.OnSnappedEvent += TargetReached;
         }
     }
 
     private void DeregisterEventHandlers() {
-        if (targetType == TargetType.Snappable) {
+        if (targetType == TargetType.Snappable && targetSnappable) {
             targetSnappable.OnSnappedEvent -= TargetReached;
         }
-        else if (targetType == TargetType.SnapPoint) {
+        else if (targetType == TargetType.SnapPoint && targetSnapPoint) {
             targetSnapPoint.OnSnappedEvent -= TargetReached;
         }
     }

@@ -95,8 +95,8 @@ public class Tappable : MonoBehaviour {
     }
 
     void OnDestroy() {
-        // Start must have run first, or inputHandler is still null here.
-        inputHandler.OnTapEndEvent.RemoveListener(this.gameObject);
+        // inputHandler is set in Start; destroyed before it, there is nothing to remove.
+        if (inputHandler) inputHandler.OnTapEndEvent.RemoveListener(this.gameObject);
     }
 
     private void DebugLog(string message) {
