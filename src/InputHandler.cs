@@ -82,7 +82,7 @@ public class InputHandler : MonoBehaviour
 
     public bool IsPointerOverUI
     {
-        get { return EventSystem.current.currentSelectedGameObject != null; }
+        get { return EventSystem.current.IsPointerOverGameObject(Input.touches.Length > 0 ? Input.touches[0].fingerId : -1); }
     }
 
     private bool PointerDownDetected

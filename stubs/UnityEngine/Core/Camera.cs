@@ -55,11 +55,12 @@ namespace UnityEngine
 
 namespace UnityEngine.EventSystems
 {
-    // The UI event system: a single one; no UI object is ever left selected by the stand-in's input.
+    // The UI event system: a single one; a pointer is over UI when it is over a raycast-target UI Image (the Lean
+    // Touch stand-in's rect test), and the one pointer serves every id.
     public partial class EventSystem
     {
         static readonly EventSystem instance = new EventSystem();
         public static EventSystem current => instance;
-        public GameObject currentSelectedGameObject { get; internal set; }
+        public bool IsPointerOverGameObject(int pointerId) => Lean.Touch.GuiHit.IsOver(Input.mousePosition);
     }
 }
