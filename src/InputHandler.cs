@@ -130,7 +130,7 @@ public class InputHandler : MonoBehaviour
 
     public RaycastHit2D GetCurrentHitForPosition(Vector3 position)
     {
-        // While a UI object is selected no ray is cast, and the default hit is falsy with a null
+        // While the pointer is over UI no ray is cast, and the default hit is falsy with a null
         // transform.
         if (!IsPointerOverUI)
         {
