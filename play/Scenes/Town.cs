@@ -126,6 +126,7 @@ public static partial class Scenes
         exit.transform.SetParent(canvas.transform, false);
         t.Exit = exit.AddComponent<SceneNavigator>().Set("sceneName", "main");
         exit.AddComponent<Image>().sprite = Sprite.Blank("exit", 100, 100);
+        Rect(exit.transform, -880, 460, 100, 100);   // the top-left corner
         exit.AddComponent<Button>().onClick.AddPersistentListener(t.Exit, "LoadNextScene");
 
         var loading = new GameObject("LoadingScreen");

@@ -87,6 +87,7 @@ public static partial class Scenes
 
         var sun = UI("Sun", town.Canvas.transform);
         sun.AddComponent<Image>().sprite = Sprite.Blank("sun", 120, 120);
+        Rect(sun.transform, -400, 440, 120, 120);   // in the sky
         sun.AddComponent<RotateImage>().animationDelay = 1f;
     }
 

@@ -55,6 +55,7 @@ public static partial class Scenes
         // Buy-all: gone at start once a section is bought (remove_ads does not count), and on a purchase.
         var buyAll = Btn("BuyAllSections", ui, null, null);
         buyAll.gameObject.AddComponent<Image>().sprite = Sprite.Blank("buyall", 200, 100);
+        Rect(buyAll, 820, 460, 200, 100);   // the top-right corner
         var buyAllSections = buyAll.gameObject.AddComponent<BuyAllSections>().Set("purchaser", purchaser)
             .Set("productExceptions", new List<IAPProduct> { removeAds });
         purchaser.OnPurchaseSuccessfulEvent.AddPersistentListener(buyAllSections, "Destroy");

@@ -52,9 +52,8 @@ public static partial class Scenes
         // The toggles: a button that flips the preference and the toggle's images, On and Off, with a click sound.
         Toggle Switch(string name, float x, string method)
         {
-            var go = new GameObject(name);
-            go.transform.SetParent(town.Canvas.transform, false);
-            go.transform.localPosition = new Vector3(x, 0f, 0f);
+            var go = UI(name, town.Canvas.transform);
+            Rect(go.transform, x, 460, 100, 100);   // along the top edge
             var toggle = go.AddComponent<Toggle>();
             Image Face(string state)
             {
@@ -73,8 +72,8 @@ public static partial class Scenes
             button.onClick.AddPersistentListener(click, "PlaySFXClip01");
             return toggle;
         }
-        town.Audio.Set("musicToggle", Switch("MusicToggle", 1.2f, "ToggleBackgroundTrack"))
-            .Set("sfxToggle", Switch("SFXToggle", 2.4f, "ToggleSFXTrack"))
+        town.Audio.Set("musicToggle", Switch("MusicToggle", -760f, "ToggleBackgroundTrack"))
+            .Set("sfxToggle", Switch("SFXToggle", -640f, "ToggleSFXTrack"))
             .Set("backgroundTrack", Clip("TownTheme", 60f)).Set("playBGTrackOnAwake", true);
     }
 }
