@@ -20,6 +20,7 @@ public class MarleQuestGameManager : GameManager
 
     private void OnEnable()
     {
+        GameManager.GetCurrentSpeedMultiplyer = 1;
         PlayerController.OnEnemy += OnEnemyHit;
         MarleGameUIController.OnPlayPauseToggle += OnPlayPause;
     }

@@ -106,7 +106,7 @@ public class PuzzleGameManager : MonoBehaviour
         // Zero-length raycast acts as a point test against colliders on the "Tile" layer only.
         RaycastHit2D hit = Physics2D.Raycast(point, Vector2.zero, 0, 1 << LayerMask.NameToLayer("Tile"));
 
-        if (hit && _tilePositions != null)
+        if (hit && _tilePositions != null && _selectedTile == null)
         {
             Ray cameraRay = Camera.main.ScreenPointToRay(finger.ScreenPosition);
             float dist = 0;

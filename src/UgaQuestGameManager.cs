@@ -24,6 +24,7 @@ public class UgaQuestGameManager : GameManager
 
     private void OnEnable()
     {
+        GameManager.GetCurrentSpeedMultiplyer = 1;
         PlayerController.OnEnemy += OnEnemyHit;
         UgaGameUIController.OnPlayPauseToggle += OnPlayPause;
     }

@@ -126,6 +126,23 @@ public class RunnersTests
         Assert.Equal(1.125f, uga.GetComponent<Animator>().GetFloat("animMultiplyer"));
     }
 
+    // The speed that Janet's run raised is not where the next runner starts.
+    [Fact]
+    public void MerleAndUgaStartAtTheirOwnSpeedAfterJanetsRunRaisedIt()
+    {
+        using var h = new Harness();
+        float[] Floors()
+        {
+            h.Run("load merle_scene_4", "wait 1", "key RightArrow 2");
+            float merle = FloorX(h);
+            h.Run("load Uga_scene_2", "wait 3");
+            return new[] { merle, FloorX(h) };
+        }
+        var fresh = Floors();
+        h.Run("load janet_scene_4", "wait 25");
+        Assert.Equal(fresh, Floors());
+    }
+
     [Fact]
     public void UgaIgnoresATapMidChangeAndARockEndsTheRun()
     {
