@@ -61,6 +61,7 @@ public class SnapPoint : MonoBehaviour {
     private Base parentBase;
 
     private bool isSettingSnappable;
+    private bool hasInitialized;
 
     protected virtual void Awake() {
         RegisterEventHandlers();
@@ -93,7 +94,8 @@ public class SnapPoint : MonoBehaviour {
         }
 
         if (currentSnappables.Count > 0) {
-            if (shouldSetOrderInLayer) ChangeSortingOrderBy(snappedOrderInLayer);
+            // A locked section initializes its points again on unlock; the order changes once.
+            if (shouldSetOrderInLayer && !hasInitialized) ChangeSortingOrderBy(snappedOrderInLayer);
             if (canSnapMultiple) {
                 foreach (Snappable snappable in currentSnappables) {
                     // snapAnyway re-applies points to Snappables already in the list; no lerp, so
@@ -109,6 +111,7 @@ public class SnapPoint : MonoBehaviour {
                 }
             }
         }
+        hasInitialized = true;
     }
 
     void OnDisable() {
