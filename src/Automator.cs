@@ -31,7 +31,7 @@ public class Automator : ScriptableObject
             UseShellExecute = false
         };
 
-        using var proc = new System.Diagnostics.Process { StartInfo = start };
+        var proc = new System.Diagnostics.Process { StartInfo = start };
         proc.Start();
         // Stderr is read in the background while stdout is read, so a script that fills the stderr
         // buffer first cannot stall both processes.
@@ -49,5 +49,6 @@ public class Automator : ScriptableObject
         {
             UnityEngine.Debug.LogError(output + errors);
         }
+        proc.Close();
     }
 }

@@ -66,7 +66,7 @@ public class DataClient : MonoBehaviour {
 		string path = SubstitutePathVariables(MAIN_CONFIG_PATH);
 		string url = GetURLForPath(path);
 		Debug.LogFormat("URL: {0}", url);
-		using WWW remoteConfigRequest = new WWW(url);
+		WWW remoteConfigRequest = new WWW(url);
 
 		yield return remoteConfigRequest;
 
@@ -77,6 +77,7 @@ public class DataClient : MonoBehaviour {
 				if(InitDone != null)
 					InitDone();
 
+				remoteConfigRequest.Dispose();
 				yield break;
 			}
 			catch(Exception e){
@@ -85,6 +86,7 @@ public class DataClient : MonoBehaviour {
 		} else {
 			 Debug.Log(remoteConfigRequest.error);
 		}
+		remoteConfigRequest.Dispose();
 
 		if(InitFail != null)
 			InitFail();

@@ -64,7 +64,7 @@ public class TownSaveTests
     }
 
     [Fact]
-    public void WithAnEmptyRestoreFileTheTownKeepsItsLayoutAndQuittingSavesIt()
+    public void WithAnEmptyRestoreFileQuittingTheTownStillSavesIt()
     {
         using var h = new Harness().TutorialDone();
         Host.RegisterAsset(Scenes.RestoreDataPath, new TextAsset(""));
