@@ -58,8 +58,8 @@ namespace DG.Tweening
             return tween;
         }
 
-        /// <summary>Kills the running tweens of this target (with <paramref name="complete"/> they end first) and returns how many.</summary>
-        public static int DOKill(this Component target, bool complete = false) => TweenRunner.Kill(target, complete);
+        /// <summary>Kills the running tweens of this target, without completing them.</summary>
+        public static void DOKill(this Component target) => TweenRunner.Kill(target);
 
         public static Tweener DOOrthoSize(this Camera target, float endValue, float duration) =>
             TweenMath.Axis(target, endValue, duration, () => target.orthographicSize, s => target.orthographicSize = s);

@@ -171,11 +171,10 @@ namespace DG.Tweening
 
         internal static void Remove(Tween tween) => tweens.Remove(tween);
 
-        internal static int Kill(Object target, bool complete)
+        internal static void Kill(Object target)
         {
-            var running = tweens.FindAll(t => ReferenceEquals(t.target, target) && !t.killed && !t.completed);
-            foreach (var tween in running) tween.KillTween(complete);
-            return running.Count;
+            foreach (var tween in tweens.FindAll(t => ReferenceEquals(t.target, target) && !t.killed && !t.completed))
+                tween.KillTween(false);
         }
 
         protected override void Fresh() => tweens.Clear();

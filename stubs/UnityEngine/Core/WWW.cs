@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public partial class WWW : IDisposable
+    public partial class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         readonly Task<byte[]> request;
