@@ -190,9 +190,9 @@ public class Character : MonoBehaviour {
             if (interactingWithPoint == "MusicStand") {
                 AudioPlayer.Instance.StopBackgroundTrack();
                 var characters = FindObjectsOfType<Character>();
-                foreach (var char1 in characters)
-                    if (char1 != this)
-                        char1.OnPlayMusicStand();
+                foreach (var otherCharacter in characters)
+                    if (otherCharacter != this)
+                        otherCharacter.OnPlayMusicStand();
             }
 
             if (interactingWithPoint == "Santa Throne") {
@@ -287,10 +287,10 @@ public class Character : MonoBehaviour {
     }
 
     public void Wear(Snappable wearable, WearPoint atWearPoint) {
-        var wearableAtWearPoint = atWearPoint.GetName();
-        Debug.LogFormat("Wearing '{0}' at '{1}", wearable.GetName(), wearableAtWearPoint);
+        var wearPointName = atWearPoint.GetName();
+        Debug.LogFormat("Wearing '{0}' at '{1}", wearable.GetName(), wearPointName);
         // Needs an Animator trigger named "OnWear" plus the wear point name, e.g. "OnWearHead".
-        animator.SetTrigger($"OnWear{wearableAtWearPoint}");
+        animator.SetTrigger($"OnWear{wearPointName}");
         AddSnappable(wearable);
         wearable.TurnOffZIndexAutoSort();
     }

@@ -29,10 +29,10 @@ public class CharacterList : MonoBehaviour {
             if (charDataList.Exists(d => d.character == character)) return;
 
             // The next band comes from the list length, e.g. a third character starts at 200.
-            var bandwidthStartIndex = charDataList.Count;
+            var characterIndex = charDataList.Count;
 
             var data = new CharacterData(character, CharacterBandwidthSize,
-                GetBandwidthStartIndexFor(bandwidthStartIndex));
+                GetBandwidthStartIndexFor(characterIndex));
             charDataList.Add(data);
         }
     }

@@ -55,7 +55,7 @@ public class HiddenObjectGameManager : MonoBehaviour {
 
 		var tempArray = new List<int>(_allItemIds);
 		// Slot that holds the mandatory item; the other slots are filled at random.
-		int randomRed = UnityEngine.Random.Range (0, _numObjectToFind);
+		int mandatorySlot = UnityEngine.Random.Range (0, _numObjectToFind);
 
 		_objectsToFind = new List<int> (_numObjectToFind);
 
@@ -64,14 +64,14 @@ public class HiddenObjectGameManager : MonoBehaviour {
 			_objectsToFind.Add (-1);
 		}
 
-		_objectsToFind [randomRed] = idForMandatoryItem;
+		_objectsToFind [mandatorySlot] = idForMandatoryItem;
 		// Removal is by index, so _allItemIds must hold the mandatory id at index
 		// idForMandatoryItem to keep it from being drawn again.
 		tempArray.RemoveAt (idForMandatoryItem);
 
 		for(int i = 0; i < _numObjectToFind; i++){
 
-			if(i == randomRed){
+			if(i == mandatorySlot){
 				continue;
 			}
 

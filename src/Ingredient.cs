@@ -201,15 +201,15 @@ public class Ingredient : MonoBehaviour
 
         // go through the list one by one until one is combined
         int index = 0;
-        bool flag = false;
+        bool hasCombined = false;
         Ingredient other;
 
-        while (!flag && index < ingredients.Count)
+        while (!hasCombined && index < ingredients.Count)
         {
             other = ingredients[index];
             if (other.CanCombine())
             {
-                flag = Combine(other);
+                hasCombined = Combine(other);
             }
             ++index;
         }

@@ -29,14 +29,14 @@ public class MicList : MonoBehaviour
         configuration = Configuration.Instance;
     }
 
-    private void AddMic(Mic point)
+    private void AddMic(Mic mic)
     {
-        mics.Add(point);
+        mics.Add(mic);
     }
 
-    private void RemoveMic(Mic point)
+    private void RemoveMic(Mic mic)
     {
-        mics.Remove(point);
+        mics.Remove(mic);
     }
 
     /// <summary>

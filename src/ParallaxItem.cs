@@ -40,12 +40,12 @@ public class ParallaxItem : MonoBehaviour
         SpriteRenderer renderer = this.GetComponent<SpriteRenderer>();
         // Viewport (0,0) is the bottom-left of the main camera view, so x is the left edge of the
         // view.
-        Vector3 screenCenter = Camera.main.ViewportToWorldPoint(Vector3.zero);
+        Vector3 viewBottomLeft = Camera.main.ViewportToWorldPoint(Vector3.zero);
 
         this._spriteBounds = renderer.bounds;
         // The item is disabled once its whole sprite is past the left edge plus one unit. Example:
         // with the left edge at -9 and extents 3, it disables below -13.
-        this._disableXPos = screenCenter.x - this._spriteBounds.extents.x - 1f;
+        this._disableXPos = viewBottomLeft.x - this._spriteBounds.extents.x - 1f;
 
         this._isInitialized = true;
 

@@ -59,15 +59,15 @@ public class PlayerController : MonoBehaviour
         Debug.Log("On Collision : " + collision.gameObject.name);
         if (collision.gameObject.tag == "Ground")
         {
-            GameObject obj = Resources.Load<GameObject>("Smoke_puff");
+            GameObject smokePuff = Resources.Load<GameObject>("Smoke_puff");
             // The puff is re-parented to the ground so it moves with the ground, not the player.
             // It is then placed smokeYposition below the player's pivot.
-            obj = Instantiate(obj, transform);
-            obj.transform.SetParent(collision.transform);
+            smokePuff = Instantiate(smokePuff, transform);
+            smokePuff.transform.SetParent(collision.transform);
 
             Vector3 pos = transform.position;
             pos.y += smokeYposition;
-            obj.transform.position = pos;
+            smokePuff.transform.position = pos;
 
             this.OnGrounded(collision.gameObject);
         }
@@ -143,12 +143,10 @@ public class PlayerController : MonoBehaviour
             {
                 // The effect is left unparented at the collectable's position, so it follows
                 // neither the player nor the collectable.
-                GameObject obj = Resources.Load<GameObject>("Insect_collect_ParticlesFX");
-                obj = Instantiate(obj);
+                GameObject collectEffect = Resources.Load<GameObject>("Insect_collect_ParticlesFX");
+                collectEffect = Instantiate(collectEffect);
 
-                Vector3 pos = collision.transform.position;
-
-                obj.transform.position = pos;
+                collectEffect.transform.position = collision.transform.position;
                 this.OnCollectable(collision.gameObject);
             }
             else if (collision.gameObject.tag == "Bolt")

@@ -42,14 +42,14 @@ public class Promotion {
 		XmlNodeList nodes = xml.SelectNodes("b/event");
 		foreach(XmlNode node in nodes){
 
-			PromotionButtonEvent h = new PromotionButtonEvent();
+			PromotionButtonEvent buttonEvent = new PromotionButtonEvent();
 
-			h.Click = node.Attributes["click"].Value;
-			h.Color = node.Attributes["color"].Value;
-			h.Alpha = node.Attributes["al"].Value;
-			h.BtnRect = node.Attributes[rectAttrName].Value;
+			buttonEvent.Click = node.Attributes["click"].Value;
+			buttonEvent.Color = node.Attributes["color"].Value;
+			buttonEvent.Alpha = node.Attributes["al"].Value;
+			buttonEvent.BtnRect = node.Attributes[rectAttrName].Value;
 
-			promotion.events.Add(h);
+			promotion.events.Add(buttonEvent);
 		}
 
         return promotion;

@@ -92,9 +92,9 @@ public class PuzzleSolver : MonoBehaviour
 
     private void OnFingerTap(LeanFinger finger)
     {
-        Vector3 m = Camera.main.ScreenToWorldPoint(finger.ScreenPosition);
+        Vector3 point = Camera.main.ScreenToWorldPoint(finger.ScreenPosition);
         // A zero-length cast acts as a point test, limited to colliders on the "Tile" layer.
-        RaycastHit2D hit = Physics2D.Raycast(m, Vector2.zero, 0.0f, 1<<LayerMask.NameToLayer("Tile"));
+        RaycastHit2D hit = Physics2D.Raycast(point, Vector2.zero, 0.0f, 1<<LayerMask.NameToLayer("Tile"));
         if(hit && !isSuffling)
         {
             PuzzleTile puzzleTile = hit.collider.GetComponent<PuzzleTile>();

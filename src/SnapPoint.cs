@@ -8,13 +8,13 @@ using UnityEngine;
 /// </summary>
 public class SnapPoint : MonoBehaviour {
 
-    public delegate void OnEnabledEventHandler(SnapPoint character);
+    public delegate void OnEnabledEventHandler(SnapPoint snapPoint);
     /// <summary>
     /// Static, so a single registry can track every point as it is enabled and disabled.
     /// </summary>
     public static OnEnabledEventHandler OnEnabledEvent;
 
-    public delegate void OnDisabledEventHandler(SnapPoint character);
+    public delegate void OnDisabledEventHandler(SnapPoint snapPoint);
     public static OnDisabledEventHandler OnDisabledEvent;
 
     public delegate void OnSnappedEventHandler();

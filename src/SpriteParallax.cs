@@ -126,9 +126,9 @@ public class SpriteParallax : MonoBehaviour
 
         if (this._parallaxItemsPool.Count == 0)
         {
-            GameObject prefab = Instantiate(this._parallaxPrefab[Random.Range(0, this._parallaxPrefab.Length)], this.transform);
-            prefab.SetActive(false);
-            this._parallaxItemsPool.Add(prefab.GetComponent<ParallaxItem>());
+            GameObject instance = Instantiate(this._parallaxPrefab[Random.Range(0, this._parallaxPrefab.Length)], this.transform);
+            instance.SetActive(false);
+            this._parallaxItemsPool.Add(instance.GetComponent<ParallaxItem>());
         }
 
         int index = Random.Range(0, this._parallaxItemsPool.Count);
