@@ -63,8 +63,7 @@ public class DragCoordinator : MonoBehaviour
                 {
                     // The UX offset is subtracted, so the default (0, -0.5) lifts the object 0.5
                     // units above the touch.
-                    Vector2 offset = -uxTouchOffset;
-                    touchOffset += offset;
+                    touchOffset -= uxTouchOffset;
                 }
 
                 if (applyHeightOffset)

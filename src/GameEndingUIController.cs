@@ -40,9 +40,6 @@ public class GameEndingUIController : MonoBehaviour
     /// </summary>
     private IEnumerator BlinkHint ()
     {
-        Color col = Color.white;
-        float t = 0;
-
         _hintGo.GetComponent<SpriteRenderer>().DOColor(new Color(1f, 1f, 1f, 1f), 1f);
         yield return new WaitForSeconds(1.5f);
 

@@ -53,9 +53,7 @@ public class GameSerializer : MonoBehaviour
 		}
 
 		//	Then find non-locked ones
-		Base[] _bases = FindObjectsOfType<Base>();
-
-		allBases.AddRange(_bases);
+		allBases.AddRange(FindObjectsOfType<Base>());
 
         // Bases found both in a locked section and in the scene are stored once, keyed by instance
         // ID.

@@ -73,7 +73,7 @@ public class Generated : MonoBehaviour {
 			_base.TargetPosition = Vector2.MoveTowards(_base.TargetPosition, endPosition, currentVelocity);
 			yield return (new WaitForFixedUpdate());
 			
-			currentPosition = (Vector2)_base.TargetPosition;
+			currentPosition = _base.TargetPosition;
 		}
 
 		// Falls only when the move finishes on its own; a pickup cancels both the move and the

@@ -88,7 +88,7 @@ public class HiddenObjectUIController : MonoBehaviour {
 			// Sprites load from "{path}/objects/object_{id}", so each drawn id needs a matching
 			// resource.
 			itemSprite = Resources.Load<Sprite> (string.Format("{0}/objects/object_{1}", _objectPrefabPath, itemIds[i]));
-			item = Instantiate (itemPrefab) as GameObject;
+			item = Instantiate (itemPrefab);
 			item.transform.SetParent (_tileParent);
 			item.transform.localScale = Vector3.one;
 

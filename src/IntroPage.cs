@@ -82,7 +82,7 @@ public class IntroPage : MonoBehaviour
     {
         // Stepping past the last page closes the intro instead of loading a page; RemoveSelf ends
         // in Destroy, and OnDestroy then spawns the menu.
-        _currentPage = (SubPage)(_currentPage+1);
+        _currentPage++;
 
         if(_currentPage > SubPage.UGA_SUB_PAGE)
         {
@@ -104,7 +104,7 @@ public class IntroPage : MonoBehaviour
 
     public void OnPrevClick()
     {
-        _currentPage = (SubPage)(_currentPage-1);
+        _currentPage--;
         // Clamping keeps repeated back clicks on the first page from going below JANET_SUB_PAGE.
         _currentPage = (SubPage)Mathf.Clamp((int)_currentPage, (int)SubPage.JANET_SUB_PAGE, (int)SubPage.UGA_SUB_PAGE);
 

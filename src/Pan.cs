@@ -176,7 +176,7 @@ public class Pan : MonoBehaviour
         Vector3 delta = Vector3.zero;
         // Unlike a drag, this moves panSpeed * speedMultiplier world units per call, not scaled by
         // frame time.
-        delta = (Vector3) directionMap[panDirection] * panSpeed * speedMultiplier;
+        delta = directionMap[panDirection] * panSpeed * speedMultiplier;
 
         MoveCameraBy(delta);
     }

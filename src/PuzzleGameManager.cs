@@ -147,7 +147,7 @@ public class PuzzleGameManager : MonoBehaviour
         _selectedTile.transform.position = _fingerDownOffset + cameraRay.GetPoint(dist);  
         // Squared distances avoid a square root; with the default 0.5, a tile within 0.5 units of
         // its slot (0.25 squared) snaps.
-        dist = ((Vector2)_tilePositions[_selectedTile.ObjectId] - (Vector2)_selectedTile.transform.position).sqrMagnitude;
+        dist = (_tilePositions[_selectedTile.ObjectId] - (Vector2)_selectedTile.transform.position).sqrMagnitude;
 
         if (dist <= _snappingDistance *_snappingDistance )
         {

@@ -26,8 +26,7 @@ public class SnapPointData
 
         if(snappablesRefs != null && snappablesRefs.Count > 0)
         {
-            string[] array = snappablesRefs.ToArray();
-            s = String.Format("snappables:[{0}]", string.Join(",", array));
+            s = String.Format("snappables:[{0}]", string.Join(",", snappablesRefs.ToArray()));
         }
 
         if (snapPointMap != null && snapPointMap.Count > 0)

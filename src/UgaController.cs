@@ -94,7 +94,6 @@ public class UgaController : PlayerController
         GameObject particlePrefab = Resources.Load<GameObject>("Bolt_Collection_particles");
         particlePrefab = Instantiate(particlePrefab, collectable.transform);
 
-        Vector3 pos = collectable.transform.position;
         particlePrefab.transform.localPosition = Vector3.zero;
 
         if (OnBoltCollect != null)

@@ -79,7 +79,7 @@ namespace DordaTor
 			{
 				// For example, texture aspect 2.0 over device aspect 1.6 gives ratio 1.25, so x
 				// and y become 1.20 and z becomes 1.25.
-				float originalAspectRatio = (float)texture.width / (float)texture.height;
+				float originalAspectRatio = (float)texture.width / texture.height;
 				float ratio = originalAspectRatio / deviceSpecs.AspectRatio ;
 				AdsContainer.localScale = new Vector3(ratio - 0.05f, ratio - 0.05f , ratio);
 			}
