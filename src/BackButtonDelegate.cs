@@ -5,7 +5,7 @@ public class BackButtonDelegate : MonoBehaviour {
 
 	public enum Action {Quit, CustomEvent}
 	[Tooltip("What should Back Button on Android do")]
-	public Action action = 0;
+	public Action action = Action.Quit;
 
 	[Tooltip("Custom Event to be fired on pressing Back Button on android")]
 	public UnityEvent customEvent = null;
